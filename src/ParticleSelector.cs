@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class ParticleSelector : MonoBehaviour {
+	public GameObject[] splineParticleSystems;
+	
+	void OnGUI () {
+		
+		GUILayout.BeginScrollView (Vector2.zero);
+
+		foreach (GameObject system in splineParticleSystems) {
+			if(GUILayout.Button(system.name) ) {
+				
+				// Every system, including the chosen one, is deactivated and cleared first, so
+				// only the chosen one plays. Each entry needs a ParticleSystem.
+				foreach(GameObject iterativeSystem in splineParticleSystems) {
+					iterativeSystem.SetActive(false);
+					iterativeSystem.GetComponent<ParticleSystem>().Clear();
+				}
+				system.SetActive(true);
+			}
+		}
+		
+		GUILayout.EndScrollView ();
+	}
+}

@@ -24,6 +24,9 @@ public class BuildingData : PaintableSerializedGameObject {
 
 	public override GameObject ConstructGameObject (Dictionary<string, GameObject> referenceMap) {
 		GameObject gameObject = base.ConstructGameObject (referenceMap);
+		if (gameObject == null) {
+			return null;
+		}
 
 		// The target rotation is synced to the rotation it spawned with, so the building does not
 		// rotate again after loading.

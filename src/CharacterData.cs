@@ -11,6 +11,9 @@ public class CharacterData : PaintableSerializedGameObject {
 
 	public override GameObject ConstructGameObject (Dictionary<string, GameObject> referenceMap) {
 		GameObject gameObject = base.ConstructGameObject (referenceMap);
+		if (gameObject == null) {
+			return null;
+		}
 
 		// Marked as already placed, so a loaded character is not treated as newly created.
 		gameObject.GetComponent<Character>().placedBefore = true;

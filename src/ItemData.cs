@@ -22,6 +22,9 @@ public class ItemData : SerializedGameObject {
 
 	public override GameObject ConstructGameObject (Dictionary<string, GameObject> referenceMap) {
 		GameObject gameObject = base.ConstructGameObject (referenceMap);
+		if (gameObject == null) {
+			return null;
+		}
 		CreationManager.instance.AttemptAddType(CreationManager.ObjectType.Item);
 		return gameObject;
 	}

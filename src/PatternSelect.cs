@@ -9,7 +9,7 @@ public class PatternSelect : MonoBehaviour {
 	
 	int currentPattern = 0;
 	// Use this for initialization
-	void OnStart () {
+	void Start () {
 	
 		UpdatePattern ();
 	}

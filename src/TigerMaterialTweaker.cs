@@ -19,7 +19,7 @@ public class TigerMaterialTweaker : MonoBehaviour
         // Values are pushed every frame, so inspector edits show at once. Using .material gives
         // this renderer its own copy.
         SkinnedMeshRenderer smr = targetObject.GetComponent<SkinnedMeshRenderer>();
-        smr.material.SetFloat("ScaleX", scaleX);
+        smr.material.SetFloat("_ScaleX", scaleX);
         smr.material.SetFloat("_ScaleY", scaleY);
         smr.material.SetFloat("_OffsX", offsX);
         smr.material.SetFloat("_OffsY", offsY);

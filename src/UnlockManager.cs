@@ -15,6 +15,14 @@ public class UnlockManager : TypedSingleton<UnlockManager>
     private ColouringManager.PictureId lastOpenedUnlock;
 
     /// <summary>
+    /// Named unlocks, keyed by the PictureId whose unlock opens them.
+    /// </summary>
+    public enum Unlockable
+    {
+        ColourMixin = (int)ColouringManager.PictureId.Door,
+    }
+
+    /// <summary>
     /// Requires unlockProgression to have at least one entry. The first entry is always unlocked.
     /// </summary>
     private void UnlockDefaultItems()
@@ -51,6 +59,11 @@ public class UnlockManager : TypedSingleton<UnlockManager>
             return unlockStatus[unlockId];
         }
         return false;
+    }
+
+    public bool IsUnlocked(Unlockable unlockable)
+    {
+        return IsUnlocked((int)unlockable);
     }
 
     public void Unlock(int id)
@@ -91,7 +104,7 @@ public class UnlockManager : TypedSingleton<UnlockManager>
         return 9999999; // Not sure what to return here... but the last door should be open, so should never get here
     }
     
-    public NanuSceneManager.SceneId GetLastOpenRoomInProgression()
+    public DorteroSceneManager.SceneId GetLastOpenRoomInProgression()
     {
         int lastOpenPictureId = GetLastOpenUnlockInProgression();
         return GetRoomFromPictureId(lastOpenPictureId);
@@ -101,21 +114,21 @@ public class UnlockManager : TypedSingleton<UnlockManager>
     /// Ranges: below 100 (negatives too) is Playroom, 100–199 is DressingRoom and 200–205 is Lab.
     /// Anything else is Garden, so 150 gives DressingRoom and 206 gives Garden.
     /// </summary>
-    public NanuSceneManager.SceneId GetRoomFromPictureId(int pictureId)
+    public DorteroSceneManager.SceneId GetRoomFromPictureId(int pictureId)
     {
         if (pictureId < 100)
         {
-            return NanuSceneManager.SceneId.Playroom;
+            return DorteroSceneManager.SceneId.Playroom;
         }
         if (pictureId < 200)
         {
-            return NanuSceneManager.SceneId.DressingRoom;
+            return DorteroSceneManager.SceneId.DressingRoom;
         }
         if (pictureId <= 205)
         {
-            return NanuSceneManager.SceneId.Lab;
+            return DorteroSceneManager.SceneId.Lab;
         }
-        return NanuSceneManager.SceneId.Garden;
+        return DorteroSceneManager.SceneId.Garden;
     }
 	
 	private void UnlockAll()

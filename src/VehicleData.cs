@@ -19,6 +19,9 @@ public class VehicleData : SerializedGameObject {
 
 	public override GameObject ConstructGameObject (Dictionary<string, GameObject> referenceMap) {
 		GameObject gameObject = base.ConstructGameObject(referenceMap);
+		if (gameObject == null) {
+			return null;
+		}
 
 		GridLocation startLocation = GridManager.instance.GetGridLocation( gridLocation.GetVector2() );
 		// The grid must already exist here, since BuildGrid runs a frame before objects are built.

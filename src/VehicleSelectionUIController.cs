@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class VehicleSelectionUIController : SelectionUIController {
+	protected override bool CanSelect (GameObject selection)
+	{
+		return selection != null;
+	}
+}

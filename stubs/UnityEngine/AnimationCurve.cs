@@ -1,0 +1,54 @@
+// Stand-in for Unity's UnityEngine.AnimationCurve and Keyframe (Unity engine curves): Hermite segments, clamped ends.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public struct Keyframe
+	{
+		public float time, value, inTangent, outTangent;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0; outTangent = 0; }
+		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+	}
+
+	[Serializable]
+	public class AnimationCurve
+	{
+		public Keyframe[] keys;
+
+		public AnimationCurve(params Keyframe[] keys)
+		{
+			this.keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone();
+			Array.Sort(this.keys, (a, b) => a.time.CompareTo(b.time));
+		}
+
+		public int length { get { return keys.Length; } }
+
+		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
+		{
+			float s = t1 == t0 ? 0f : (v1 - v0) / (t1 - t0);
+			return new AnimationCurve(new Keyframe(t0, v0, 0, s), new Keyframe(t1, v1, s, 0));
+		}
+
+		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1)
+		{
+			return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
+		}
+
+		public float Evaluate(float time)
+		{
+			if (keys.Length == 0) return 0f;
+			if (time <= keys[0].time) return keys[0].value;
+			Keyframe last = keys[keys.Length - 1];
+			if (time >= last.time) return last.value;
+			int i = 1;
+			while (keys[i].time < time) i++;
+			Keyframe k0 = keys[i - 1], k1 = keys[i];
+			float dt = k1.time - k0.time;
+			if (dt <= 0f) return k1.value;
+			float s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
+			return (2 * s3 - 3 * s2 + 1) * k0.value + (s3 - 2 * s2 + s) * k0.outTangent * dt
+				+ (-2 * s3 + 3 * s2) * k1.value + (s3 - s2) * k1.inTangent * dt;
+		}
+	}
+}

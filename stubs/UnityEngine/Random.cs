@@ -1,0 +1,21 @@
+// Stand-in for Unity's UnityEngine.Random (Unity engine random numbers), seeded by EngineHost.Reset for repeatable tests.
+using System;
+
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static System.Random rng = new System.Random(0);
+
+		public static void InitState(int seed) { rng = new System.Random(seed); }
+
+		/// <summary>Integer in [min, max); min when max is not above min.</summary>
+		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+
+		/// <summary>Float in [min, max], both ends included.</summary>
+		public static float Range(float min, float max) { return min + (max - min) * value; }
+
+		public static float value { get { return (float)(rng.Next(0, 16777217) / 16777216.0); } }
+
+	}
+}

@@ -46,13 +46,15 @@ public class BabyCharacter : MonoBehaviour
         // Works on the ground plane, so the baby only turns about the vertical axis.
         Vector3 mother = ActivityManager.Instance.character.transform.position;
         Vector3 toMother = new Vector3(mother.x - transform.position.x, 0f, mother.z - transform.position.z);
-        if (toMother.magnitude <= catchUpDistance)
+        float gap = toMother.magnitude - catchUpDistance;
+        float step = walkSpeed * Time.deltaTime;
+        if (toMother != Vector3.zero)
+            transform.rotation = Quaternion.LookRotation(toMother);
+        transform.position += toMother.normalized * Mathf.Clamp(gap, 0f, step);
+        if (step >= gap)
         {
             Stop();
             ActivityManager.Instance.BabyCaughtUp();
-            return;
         }
-        transform.rotation = Quaternion.LookRotation(toMother);
-        transform.position += toMother.normalized * Mathf.Min(walkSpeed * Time.deltaTime, toMother.magnitude - catchUpDistance);
     }
 }

@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Added by ActivityManager to the mother, who has a kinematic Rigidbody, so that the trigger
-/// callbacks fire. Tells the manager when she reaches the places it names. The riverside, the mud
-/// and the clean zone are reported once each; FoundFood guards itself by state.
+/// Added by ActivityManager to the mother, who has a kinematic Rigidbody, so that the contact
+/// callbacks fire. Tells the manager when she reaches the places it names: the food (a collision,
+/// as the food gets a frozen Rigidbody on arrival), and the trigger zones of the riverside, the
+/// mud and the clean zone, each reported once. FoundFood guards itself by state.
 /// </summary>
 public class CharacterCollision : MonoBehaviour
 {
@@ -11,7 +12,17 @@ public class CharacterCollision : MonoBehaviour
     private bool atMud = false;
     private bool atCleanZone = false;
 
+    void OnCollisionEnter(Collision collision)
+    {
+        Reached(collision.gameObject.transform);
+    }
+
     void OnTriggerEnter(Collider other)
+    {
+        Reached(other.transform);
+    }
+
+    void Reached(Transform other)
     {
         ActivityManager man = ActivityManager.Instance;
         if (man == null)
@@ -43,8 +54,8 @@ public class CharacterCollision : MonoBehaviour
     }
 
     // The collider may sit on the place itself or on one of its children.
-    bool IsPlace(Collider other, GameObject place)
+    bool IsPlace(Transform other, GameObject place)
     {
-        return place != null && (other.transform == place.transform || other.transform.IsChildOf(place.transform));
+        return place != null && other.IsChildOf(place.transform);
     }
 }

@@ -6,9 +6,15 @@ using UnityEngine;
 [RequireComponent(typeof(AudioSource))]
 public class MusicManager : MonoBehaviour {
 
-	public enum MusicTrack { Home, Jungle, Ocean, Farm }
+	public enum MusicTrack { Home, Jungle, Ocean }
 
-	public static MusicManager Instance;
+	static MusicManager instance;
+	/// <summary>
+	/// Null when absent, also once its object is gone.
+	/// </summary>
+	public static MusicManager Instance {
+		get { return instance != null ? instance : null; }
+	}
 
 	/// <summary>
 	/// Indexed by MusicTrack.
@@ -22,23 +28,21 @@ public class MusicManager : MonoBehaviour {
 
 	AudioSource source;
 	MusicTrack currentTrack;
-	bool hasTrack;
 
 	void Awake () {
-		Instance = this;
+		instance = this;
 		source = GetComponent<AudioSource> ();
 		source.volume = volume;
 	}
 
 	void OnDestroy () {
-		if (Instance == this)
-			Instance = null;
+		if (instance == this)
+			instance = null;
 	}
 
 	public void PlayMusic (MusicTrack track)
 	{
 		currentTrack = track;
-		hasTrack = true;
 		if ((int)track < tracks.Length)
 			source.clip = tracks [(int)track];
 		source.Play ();
@@ -46,7 +50,7 @@ public class MusicManager : MonoBehaviour {
 
 	public bool IsTrackPlaying (MusicTrack track)
 	{
-		return hasTrack && currentTrack == track && source.isPlaying;
+		return currentTrack == track && source.isPlaying;
 	}
 
 	/// <summary>

@@ -21,7 +21,7 @@ public class PaintableSerializedGameObject : SerializedGameObject {
 	}
 
 	public override GameObject ConstructGameObject (Dictionary<string, GameObject> referenceMap) {
-		// Unknown prefab names yield null, so callers that use the result directly will throw.
+		// Unknown prefab names yield null, and callers skip them.
 		if (!referenceMap.ContainsKey(this.prefabName)) {
 			return null;
 		}

@@ -31,7 +31,7 @@ public class PaintingButton : NGUISwitchMenu {
 	public Texture2D paperTexture;
 	public Texture2D transparentTexture;
 	
-	bool isLocked = true;
+	bool isLocked = false;
 	private bool isAnimal = true;
 	private bool isCar = false;
 	private bool isZooObject = false;
@@ -61,11 +61,9 @@ public class PaintingButton : NGUISwitchMenu {
 			Destroy(transform.parent.gameObject);
 		}
 
-		isLocked = false;
-
 		// Inside the container, a picture is locked only if the project isn't purchased, the
 		// picture isn't free in the container, and content hasn't been bought through Unity IAP.
-		// Outside the container nothing is locked.
+		// Outside the container the lock the gallery gave stays.
 		if (ContainerSceneSelect.isInContainer) {
 			if (ContainerStoreMasterControl.appHasBeenPurchased (ContainerSceneSelect.currentProject)) {
 				isLocked = false;
@@ -76,8 +74,6 @@ public class PaintingButton : NGUISwitchMenu {
 					isLocked = !UnityIAPManager.Instance.IsContentPurchased();
 				}
 			}
-		} else {
-			isLocked = false;
 		}
 		
 		bool isPMCat = colouringManager.GetColouringInfo (pictureId).isPMCat;

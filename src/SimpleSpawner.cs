@@ -5,12 +5,9 @@ using UnityEngine;
 /// panel is left through the done button that started the reveal.
 /// </summary>
 public class SimpleSpawner : MonoBehaviour {
-	public bool sceneLoadAllowed;
 
 	public void AllowSceneLoad (ButtonPaintingDone caller)
 	{
-		sceneLoadAllowed = true;
-		if (caller != null)
-			caller.ExecuteSwitchMenu ();
+		caller.ExecuteSwitchMenu ();
 	}
 }

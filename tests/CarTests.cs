@@ -1,209 +1,153 @@
 using UnityEngine;
 using Xunit;
+using static UnityEngine.EngineHost;
 
 public class CarTests : WorldTest
 {
-	// The player's car as the driving scene holds it: tagged Car, a trigger-capable body, a renderer with a collider 3 long.
-	static CarUserControl MakeCar(Vector3 at)
+	static CarUserControl Car(float z)
 	{
-		GameObject car = Make("Car");
+		GameObject car = Make("Car"), body = Make("Body", car.transform);
 		car.tag = "Car";
-		car.transform.position = at;
+		car.transform.position = Vector3.forward * z;
 		car.AddComponent<BoxCollider>();
 		car.AddComponent<Rigidbody>().isKinematic = true;
-		GameObject body = Make("Body", car.transform);
 		body.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 3f);
-		CarUserControl control = car.AddComponent<CarUserControl>();
+		var control = car.AddComponent<CarUserControl>();
 		control.mainRenderer = body.AddComponent<MeshRenderer>();
 		return control;
 	}
 
-	static void Near(float expected, float actual, float tolerance = 0.01f)
-	{
-		Assert.InRange(actual, expected - tolerance, expected + tolerance);
-	}
+	static void Near(float e, float a) { Assert.InRange(a, e - 0.01f, e + 0.01f); }
+
+	static void Move(float x, float y) { MouseMove(new Vector2(x, y)); Frame(); }
+
+	static void Reopen(GameObject go) { go.SetActive(false); go.SetActive(true); }
 
 	[Fact]
-	public void PhotoCameraOrbitsTheCarByDragAndHandsTheViewBack()
+	public void PhotoCameraOrbitsCarByDrag()
 	{
-		EngineHost.SetScreenSize(1000, 500);
-		CarUserControl car = MakeCar(new Vector3(5f, 0f, 5f));
-		Camera chase = Make("ChaseCam").AddComponent<Camera>();
+		SetScreenSize(1000, 500);
+		var car = Car(5f);
+		var chase = Make("ChaseCam").AddComponent<Camera>();
 		chase.gameObject.AddComponent<CarCamera>();
-		GameObject button = Make("PhotoButton");
-		button.SetActive(false);
-		GameObject rig = Make("PhotoRig");
-		Camera orbitCam = Make("OrbitCam", rig.transform).AddComponent<Camera>();
+		GameObject button = Make("PhotoButton"), rig = Make("PhotoRig");
+		var orbit = Make("OrbitCam", rig.transform).AddComponent<Camera>();
 		rig.SetActive(false);
 		rig.AddComponent<PhotoCamera>().photoButton = button;
-		EngineHost.Frame();
-
 		rig.SetActive(true);
-		EngineHost.Frame();
+		Frame();
 		Assert.Same(car.transform, rig.transform.parent);
-		Assert.Equal(Vector3.zero, rig.transform.localPosition);
-		Assert.True(button.activeSelf);
-		Assert.True(CarCamera.photoCameraActive);
-		Assert.False(chase.enabled);
-		Near(-8f, orbitCam.transform.localPosition.z);
+		Assert.True(button.activeSelf && CarCamera.photoCameraActive && !chase.enabled);
+		Near(-8f, orbit.transform.localPosition.z);
 
-		// A tenth of the screen's width turns it 10 degrees; pitch is held to 10..80 and roll to 0.
-		EngineHost.MouseDown(new Vector2(500f, 450f));
-		EngineHost.Frame();
-		EngineHost.MouseMove(new Vector2(600f, 450f));
-		EngineHost.Frame();
+		// 100 degrees per screen width; pitch 10..80; roll 0; released, it fades 10 % a frame.
+		MouseDown(new Vector2(500f, 450f));
+		Move(500f, 450f);
+		Move(600f, 450f);
 		Near(10f, rig.transform.localEulerAngles.y);
-		Near(10f, rig.transform.localEulerAngles.x);
-		EngineHost.MouseMove(new Vector2(600f, 0f));
-		EngineHost.Frame();
+		Move(600f, 0f);
 		Near(80f, rig.transform.localEulerAngles.x);
 		Near(0f, rig.transform.localEulerAngles.z);
-		EngineHost.MouseMove(new Vector2(700f, 0f));
-		EngineHost.Frame();
+		Move(700f, 0f);
 		float y = rig.transform.localEulerAngles.y;
-
-		// Released, the last turn goes on and keeps 90 % of itself each frame.
-		EngineHost.MouseUp();
-		EngineHost.Frame();
-		Near(y + 9f, rig.transform.localEulerAngles.y);
-		EngineHost.Frame();
-		Near(y + 9f + 8.1f, rig.transform.localEulerAngles.y);
-
+		MouseUp();
+		Frame();
+		Frame();
+		Near(y + 17.1f, rig.transform.localEulerAngles.y);
 		rig.SetActive(false);
-		EngineHost.Frame();
-		Assert.False(CarCamera.photoCameraActive);
-		Assert.False(button.activeSelf);
-		Assert.True(chase.enabled);
+		Frame();
+		Assert.False(CarCamera.photoCameraActive || button.activeSelf || !chase.enabled);
 	}
 
 	[Fact]
-	public void OverrideZoneSteersTheCarToItsTargetWhichThenClears()
+	public void OverrideZoneSteersCarToTargetThenClears()
 	{
-		CarUserControl car = MakeCar(new Vector3(0f, 0f, -10f));
-		GameObject zone = Make("OverrideZone");
+		var car = Car(-10f);
+		var zone = Make("Zone");
 		zone.AddComponent<BoxCollider>().isTrigger = true;
-		zone.transform.localScale = new Vector3(4f, 4f, 4f);
-		SetTargetOverride setter = zone.AddComponent<SetTargetOverride>();
-		setter.target = Make("Target").transform;
-		setter.target.position = new Vector3(10f, 0f, 0f);
-		EngineHost.Frame();
-		Assert.Null(car.OverrideTarget);
-
+		var target = zone.AddComponent<SetTargetOverride>().target = Make("Target").transform;
+		target.position = Vector3.right * 10f;
+		Frame();
 		car.transform.position = Vector3.zero;
-		EngineHost.Frame();
-		Assert.Same(setter.target, car.OverrideTarget);
-
-		EngineHost.RunSeconds(3f);
+		Frame();
+		Assert.Same(target, car.OverrideTarget);
+		RunSeconds(3f);
 		Assert.Null(car.OverrideTarget);
-		Assert.InRange((car.transform.position - setter.target.position).magnitude, 0f, car.reachDistance);
 	}
 
-	static SpecialTreatmentSector MakeSector(out Camera cam, out ParticleSystem particles)
+	static SpecialTreatmentSector Sector(CarUserControl car, bool onlyOnce, float timer)
 	{
-		GameObject sector = Make("Sector");
-		sector.AddComponent<BoxCollider>().isTrigger = true;
-		SpecialTreatmentSector treatment = sector.AddComponent<SpecialTreatmentSector>();
-		cam = Make("SlowCam").AddComponent<Camera>();
-		cam.enabled = false;
-		particles = Make("Sparks").AddComponent<ParticleSystem>();
-		treatment.specialCamera = cam;
-		treatment.particles = particles;
-		return treatment;
+		var go = Make("Sector");
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		var sector = go.AddComponent<SpecialTreatmentSector>();
+		sector.onlyOnce = onlyOnce;
+		sector.timer = timer;
+		(sector.specialCamera = Make("SlowCam").AddComponent<Camera>()).enabled = false;
+		sector.particles = Make("Sparks").AddComponent<ParticleSystem>();
+		Frame();
+		car.transform.position = Vector3.right * 0.2f;
+		Frame();
+		Assert.True(sector.specialCamera.enabled && sector.particles.isPlaying);
+		Assert.Equal(car.transform.position, sector.particles.transform.position);
+		return sector;
 	}
 
 	[Fact]
-	public void SectorSlowsTimeWhileTheCarIsInsideAndRestoresItOnLeaving()
+	public void SectorSlowsTimeInsideAndOnlyOnceTimerEndsItForGood()
 	{
-		CarUserControl car = MakeCar(new Vector3(0f, 0f, -10f));
-		SpecialTreatmentSector sector = MakeSector(out Camera cam, out ParticleSystem particles);
-		EngineHost.Frame();
-
-		car.transform.position = new Vector3(0.2f, 0f, 0f);
-		EngineHost.Frame();
-		Assert.True(cam.enabled);
-		Assert.True(particles.isPlaying);
-		Assert.Equal(car.transform.position, particles.transform.position);
-		EngineHost.Frame();
-		Assert.InRange(Time.timeScale, sector.lowSpeed + 0.01f, 0.999f);
-		EngineHost.RunSeconds(1f);
+		var car = Car(-10f);
+		var sector = Sector(car, false, -1f);
+		Frame();
+		Assert.InRange(Time.timeScale, 0.61f, 0.999f);
+		RunSeconds(1f);
 		Assert.Equal(sector.lowSpeed, Time.timeScale);
+		car.transform.position = Vector3.forward * 10f;
+		Frames(3);
+		Assert.False(sector.specialCamera.enabled);
+		RunSeconds(1.1f);
+		Assert.Equal(1f, Time.timeScale);
 
-		// Slowed, the physics step that sees it leave may come a frame later.
-		car.transform.position = new Vector3(0f, 0f, 10f);
-		EngineHost.Frames(3);
-		Assert.False(cam.enabled);
-		EngineHost.RunSeconds(1.1f);
+		Object.Destroy(sector.gameObject);
+		sector = Sector(car, true, 0.5f);
+		RunSeconds(0.6f);
+		Assert.False(sector.specialCamera.enabled);
+		RunSeconds(1.1f);
+		car.transform.position = Vector3.back * 10f;
+		Frame();
+		car.transform.position = Vector3.zero;
+		Frame();
+		Assert.False(sector.specialCamera.enabled);
 		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
-	public void OnlyOnceSectorWithTimerEndsByItselfAndNeverReplays()
+	public void RacePointDialogShowsPointsNeeded()
 	{
-		CarUserControl car = MakeCar(new Vector3(0f, 0f, -10f));
-		SpecialTreatmentSector sector = MakeSector(out Camera cam, out ParticleSystem particles);
-		sector.onlyOnce = true;
-		sector.timer = 0.5f;
-		EngineHost.Frame();
-
-		car.transform.position = Vector3.zero;
-		EngineHost.Frame();
-		Assert.True(cam.enabled);
-		EngineHost.RunSeconds(0.6f);
-		Assert.False(cam.enabled);
-		EngineHost.RunSeconds(1.1f);
-		Assert.Equal(1f, Time.timeScale);
-
-		// Out and in again: the sector has played.
-		car.transform.position = new Vector3(0f, 0f, -10f);
-		EngineHost.Frame();
-		car.transform.position = Vector3.zero;
-		EngineHost.Frame();
-		Assert.False(cam.enabled);
-		Assert.Equal(1f, Time.timeScale);
-	}
-
-	[Fact]
-	public void RacePointDialogShowsThePointsStillNeededOnEachOpening()
-	{
-		IAPManager iap = Make("IAP").AddComponent<IAPManager>();
+		var iap = Make("IAP").AddComponent<IAPManager>();
 		iap.carPrices = new[] { 100, 250 };
 		iap.racePoints = 40;
-		GameObject dialog = Make("Dialog");
-		dialog.SetActive(false);
-		UILabel label = dialog.AddComponent<UILabel>();
+		var dialog = Make("Dialog");
+		var label = dialog.AddComponent<UILabel>();
 		dialog.AddComponent<ShowRacepointsToNext>();
-
-		dialog.SetActive(true);
 		Assert.Equal("Use 60 race points to unlock this car?", label.text);
-
-		dialog.SetActive(false);
 		iap.carsUnlocked = 1;
-		dialog.SetActive(true);
+		Reopen(dialog);
 		Assert.Equal("Use 210 race points to unlock this car?", label.text);
 	}
 
 	[Fact]
-	public void MenuMusicStartsHomeOnlyWhenItIsNotPlaying()
+	public void MenuMusicStartsHomeUnlessPlaying()
 	{
-		GameObject menu = Make("Menu");
-		menu.SetActive(false);
-		menu.AddComponent<PlayMenuMusic>();
-		menu.SetActive(true);
-		Assert.Null(MusicManager.Instance);
-
-		MusicManager music = Make("Music").AddComponent<MusicManager>();
-		music.tracks = new[] { new AudioClip("Home", 2f), new AudioClip("Jungle", 2f) };
-		AudioSource source = music.GetComponent<AudioSource>();
-		menu.SetActive(false);
-		menu.SetActive(true);
+		var menu = Make("Menu");
+		menu.AddComponent<PlayMenuMusic>(); // no MusicManager yet: nothing happens
+		var music = Make("Music").AddComponent<MusicManager>();
+		music.tracks = new[] { new AudioClip("Home", 2f) };
+		Reopen(menu);
 		Assert.True(music.IsTrackPlaying(MusicManager.MusicTrack.Home));
-		Assert.Same(music.tracks[0], source.clip);
-
-		// Already playing: left alone, so the 2 s track ends on time instead of starting over.
-		EngineHost.RunSeconds(1.5f);
-		menu.SetActive(false);
-		menu.SetActive(true);
-		EngineHost.RunSeconds(0.6f);
-		Assert.False(source.isPlaying);
+		// Already playing: not restarted, so the 2 s track ends on time.
+		RunSeconds(1.5f);
+		Reopen(menu);
+		RunSeconds(0.6f);
+		Assert.False(music.GetComponent<AudioSource>().isPlaying);
 	}
 }

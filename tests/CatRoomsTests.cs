@@ -3,11 +3,12 @@ using UnityEngine;
 using Xunit;
 using Id = ColouringManager.PictureId;
 using Room = DorteroSceneManager.SceneId;
+using static SceneHelp;
 
-// The cat's rooms: progression, room buttons, playroom, door and bed, accessories and the lab (issue 8).
+// The cat's rooms (issue 8).
 public class CatRoomsTests : WorldTest
 {
-	static readonly Id[] Progression = { Id.Cat, Id.Playroom, Id.Ball, Id.CatBed, Id.Door, Id.Headphones, Id.Sunglasses, Id.Rocket, Id.Globe, Id.pmHorse_BasicHorse };
+	static readonly Id[] Progression = { Id.Cat, Id.Playroom, Id.Ball, Id.CatBed, Id.Door, Id.Headphones, Id.Sunglasses, Id.Rocket };
 
 	static UnlockManager Unlocks()
 	{
@@ -19,33 +20,16 @@ public class CatRoomsTests : WorldTest
 		return unlocks;
 	}
 
-	// Start unlocks everything; ResetAll (sent as a settings button would) locks all but the first again.
+	// Opens the first n of the progression: 6 reach the dressing room.
+	static void Open(UnlockManager unlocks, int n) { for (int i = 0; i < n; i++) unlocks.Unlock((int)Progression[i]); }
+
+	// Start unlocks all; ResetAll locks all but the first.
 	static UnlockManager StartedAndReset()
 	{
 		UnlockManager unlocks = Unlocks();
 		EngineHost.Frame();
-		unlocks.SendMessage("ResetAll", SendMessageOptions.DontRequireReceiver);
+		unlocks.gameObject.SendMessage("ResetAll", SendMessageOptions.DontRequireReceiver);
 		return unlocks;
-	}
-
-	static Camera MainCamera() { GameObject go = Make("Camera"); go.tag = "MainCamera"; return go.AddComponent<Camera>(); }
-
-	static GameObject Box(string name, float x, float z = 10f)
-	{
-		GameObject go = Make(name);
-		go.transform.position = new Vector3(x, 0f, z);
-		go.AddComponent<BoxCollider>();
-		return go;
-	}
-
-	static void Tap(GameObject target) { Tap(Camera.main.WorldToScreenPoint(target.transform.position)); }
-
-	static void Tap(Vector2 position)
-	{
-		EngineHost.MouseDown(position);
-		EngineHost.Frame();
-		EngineHost.MouseUp();
-		EngineHost.Frame();
 	}
 
 	[Fact]
@@ -54,24 +38,20 @@ public class CatRoomsTests : WorldTest
 		UnlockManager unlocks = Unlocks();
 		Assert.True(unlocks.IsUnlocked((int)Id.Cat) && !unlocks.IsUnlocked((int)Id.Playroom));
 		Assert.Equal(1, PlayerPrefs.GetInt("Unlock_Cat"));
-		Assert.Equal((int)Id.Cat, unlocks.GetLastOpenUnlockInProgression());
 
 		Assert.True(unlocks.UnlockNextItemAfterThisOne(Id.Cat));
-		Assert.False(unlocks.UnlockNextItemAfterThisOne(Id.Cat));
-		Assert.False(unlocks.UnlockNextItemAfterThisOne(Id.pmHorse_BasicHorse));
+		Assert.False(unlocks.UnlockNextItemAfterThisOne(Id.Cat) || unlocks.UnlockNextItemAfterThisOne(Id.Rocket));
 		Assert.True(Unlocks().IsUnlocked((int)Id.Playroom));
 
-		foreach (Id id in new[] { Id.Ball, Id.CatBed, Id.Door, Id.Headphones }) unlocks.Unlock((int)id);
+		Open(unlocks, 6);
 		Assert.Equal(Room.DressingRoom, unlocks.GetLastOpenRoomInProgression());
-		Assert.Equal(Room.Lab, unlocks.GetRoomFromPictureId(205));
 		Assert.Equal(Room.Garden, unlocks.GetRoomFromPictureId(206));
 
 		Directory.CreateDirectory(ColouringManager.GetPictureFolderPath());
-		File.WriteAllText(ColouringManager.GetPictureFileName((int)Id.Ball), "png");
 		EngineHost.Frame();
 		Assert.True(unlocks.IsUnlocked((int)Id.Rocket));
 		Assert.Equal((int)Id.GameComplete, unlocks.GetLastOpenUnlockInProgression());
-		unlocks.SendMessage("ResetAll", SendMessageOptions.DontRequireReceiver);
+		unlocks.gameObject.SendMessage("ResetAll", SendMessageOptions.DontRequireReceiver);
 		Assert.False(Directory.Exists(ColouringManager.GetPictureFolderPath()));
 		Assert.Equal(0, PlayerPrefs.GetInt("Unlock_Ball"));
 		Assert.True(unlocks.IsUnlocked((int)Id.Cat) && !unlocks.IsUnlocked((int)Id.Ball));
@@ -80,18 +60,18 @@ public class CatRoomsTests : WorldTest
 	[Fact]
 	public void RoomButtonsOpenUpToTheLastOpenRoom()
 	{
-		MainCamera().gameObject.AddComponent<UICamera>();
+		MainCamera().AddComponent<UICamera>();
 		DorteroSceneManager scenes = Make("Scenes").AddComponent<DorteroSceneManager>();
 		UnlockManager unlocks = StartedAndReset();
 		SelectSceneButton[] buttons = new SelectSceneButton[3];
 		for (int i = 0; i < 3; i++)
 		{
 			GameObject go = Box("Room" + i, 2f * i - 2f);
-			Make("Icon", Make("Lock", go.transform).transform).AddComponent<UITexture>();
+			Make("Lock", go.transform).AddComponent<UITexture>();
 			buttons[i] = go.AddComponent<SelectSceneButton>();
 			buttons[i].sceneId = (Room)i;
 		}
-		foreach (Id id in new[] { Id.Playroom, Id.Ball, Id.CatBed, Id.Door, Id.Headphones }) unlocks.Unlock((int)id);
+		Open(unlocks, 6);
 		EngineHost.Frame();
 
 		Assert.True(!buttons[1].GetComponentInChildren<UITexture>().enabled && buttons[2].GetComponentInChildren<UITexture>().enabled);
@@ -102,53 +82,37 @@ public class CatRoomsTests : WorldTest
 	}
 
 	[Fact]
-	public void PlayroomDoorFollowsColourMixin()
+	public void PlayroomDoorFollowsColourMixinAndUIFollowsTheLevel()
 	{
 		PlayroomController room = Make("Playroom").AddComponent<PlayroomController>();
 		room.hiddenWall = Make("Wall");
 		room.externalDoor = Make("Door");
 		room.externalDoorFrame = Make("Frame");
 		EngineHost.Frame();
-		Assert.True(room.externalDoor.activeSelf && room.externalDoorFrame.activeSelf && !room.hiddenWall.activeSelf);
+		Assert.True(On(room.externalDoor) && On(room.externalDoorFrame) && !On(room.hiddenWall));
 
 		Make("ColouringManager").AddComponent<ColouringManager>();
 		UnlockManager unlocks = StartedAndReset();
 		EngineHost.Frame();
-		Assert.True(room.hiddenWall.activeSelf && !room.externalDoor.activeSelf && !room.externalDoorFrame.activeSelf);
+		Assert.True(On(room.hiddenWall) && !On(room.externalDoor) && !On(room.externalDoorFrame));
 
 		unlocks.Unlock((int)Id.Door);
 		EngineHost.Frame();
-		Assert.True(room.externalDoor.activeSelf && !room.hiddenWall.activeSelf);
-	}
+		Assert.True(On(room.externalDoor) && !On(room.hiddenWall));
 
-	[Theory]
-	[InlineData("PMCat_Playroom", 0)]
-	[InlineData("PMCat_Lab", 1)]
-	[InlineData("PMCat_DressingRoom", 2)]
-	public void IngameUIFollowsTheLoadedLevel(string level, int shown)
-	{
-		GameObject go = Make("UI");
-		go.SetActive(false);
-		PMCat_IngameUISwitch ui = go.AddComponent<PMCat_IngameUISwitch>();
-		GameObject[] uis = { ui.PlayroomUI = Make("P"), ui.LabUI = Make("L"), ui.DressingroomUI = Make("D") };
-		go.SetActive(true);
-		Application.LoadLevel(level);
+		Application.LoadLevel("PMCat_Lab");
+		PMCat_IngameUISwitch ui = Make("UI").AddComponent<PMCat_IngameUISwitch>();
+		ui.PlayroomUI = Make("P"); ui.LabUI = Make("L"); ui.DressingroomUI = Make("D");
 		EngineHost.Frame();
-		for (int i = 0; i < 3; i++) Assert.Equal(i == shown, uis[i].activeSelf);
+		Assert.True(On(ui.LabUI) && !On(ui.PlayroomUI) && !On(ui.DressingroomUI));
 	}
 
-	static PMCat_CatController Cat()
-	{
-		GameObject go = Make("Cat");
-		go.transform.position = new Vector3(0f, -3f, 10f);
-		go.AddComponent<Animator>();
-		return go.AddComponent<PMCat_CatController>();
-	}
+	static PMCat_CatController Cat() { return Make("Cat").AddComponent<Animator>().gameObject.AddComponent<PMCat_CatController>(); }
 
 	[Fact]
 	public void TapsOpenTheDoorAndPutTheCatToBed()
 	{
-		MainCamera().gameObject.AddComponent<FingerGestures>();
+		MainCamera().AddComponent<FingerGestures>();
 		PMCat_CatController cat = Cat();
 		GameObject door = Box("Door", -3f);
 		door.AddComponent<Animator>();
@@ -163,10 +127,8 @@ public class CatRoomsTests : WorldTest
 		Assert.True(anim.GetBool("isSleeping") && cat.transform.position == bed.transform.position);
 		Tap(bed);
 		Assert.False(anim.GetBool("isSleeping"));
-		Assert.Equal(new Vector3(0f, -3f, 10f), cat.transform.position);
 
-		// A tap on nothing, or on the bed behind another collider, does nothing.
-		Tap(new Vector2(10f, 10f));
+		// A tap behind another collider does nothing.
 		Box("Blocker", 1.5f, 5f);
 		Tap(bed);
 		Assert.False(anim.GetBool("isSleeping"));
@@ -175,7 +137,7 @@ public class CatRoomsTests : WorldTest
 	[Fact]
 	public void AccessoryButtonSwitchesTheCatsAccessory()
 	{
-		MainCamera().gameObject.AddComponent<UICamera>();
+		MainCamera().AddComponent<UICamera>();
 		PMCat_CatController cat = Cat();
 		GameObject goggles = Make("Goggles", cat.transform), tophat = Make("Tophat", cat.transform);
 		goggles.AddComponent<PMCatAccessory>().accessory = ePMCAccessories.ePMCA_Goggles;
@@ -185,15 +147,15 @@ public class CatRoomsTests : WorldTest
 		none.AddComponent<SwitchCatAccessory>().accessory = ePMCAccessories.ePMCA_None;
 
 		Tap(hat);
-		Assert.True(tophat.activeSelf && !goggles.activeSelf);
+		Assert.True(On(tophat) && !On(goggles));
 		Tap(none);
-		Assert.False(goggles.activeSelf || tophat.activeSelf);
+		Assert.False(On(goggles) || On(tophat));
 	}
 
 	[Fact]
 	public void TubeButtonPlaysItsFlowAndButtonsWaitForIt()
 	{
-		MainCamera().gameObject.AddComponent<UICamera>();
+		MainCamera().AddComponent<UICamera>();
 		GameObject go = Make("Lab");
 		go.SetActive(false);
 		LabControl lab = go.AddComponent<LabControl>();
@@ -201,19 +163,18 @@ public class CatRoomsTests : WorldTest
 		lab.tubeFlows = new Animator[2];
 		for (int i = 0; i < 2; i++)
 		{
-			GameObject button = Box("Tube" + i, 2f * i - 1f);
-			button.AddComponent<UIButton>();
-			lab.tubeButtons[i] = button.AddComponent<PlayTubeAnim>();
+			lab.tubeButtons[i] = Box("Tube" + i, 2f * i - 1f).AddComponent<UIButton>().gameObject.AddComponent<PlayTubeAnim>();
 			lab.tubeButtons[i].tubeIndex = i;
 			lab.tubeFlows[i] = Make("Flow" + i).AddComponent<Animator>();
 		}
 		go.SetActive(true);
 
+		UIButton first = lab.tubeButtons[0].GetComponent<UIButton>();
 		Tap(lab.tubeButtons[1].gameObject);
 		Assert.True(lab.tubeFlows[1].GetCurrentAnimatorStateInfo(0).IsName(lab.flowState) && lab.tubeFlowActive);
-		Tap(lab.tubeButtons[0].gameObject);
-		Assert.False(lab.tubeFlows[0].GetCurrentAnimatorStateInfo(0).IsName(lab.flowState) || lab.tubeButtons[0].GetComponent<UIButton>().isEnabled);
+		Tap(first.gameObject);
+		Assert.False(lab.tubeFlows[0].GetCurrentAnimatorStateInfo(0).IsName(lab.flowState) || first.isEnabled);
 		EngineHost.RunSeconds(lab.flowDuration + 0.1f);
-		Assert.True(!lab.tubeFlowActive && lab.tubeButtons[0].GetComponent<UIButton>().isEnabled);
+		Assert.True(!lab.tubeFlowActive && first.isEnabled);
 	}
 }

@@ -90,7 +90,9 @@ public class EnginePhysicsTests : WorldTest
 		half.AddComponent<Rigidbody>().isKinematic = true;
 		var fruit = Body<SphereCollider>("Melon", Vector3.zero).gameObject;
 		fruit.transform.parent = Make("Bowl").transform;
-		fruit.AddComponent<Rigidbody>().velocity = V(1, 2, 0);
+		var body = fruit.AddComponent<Rigidbody>();
+		body.isKinematic = true;
+		body.velocity = V(1, 2, 0);
 		var script = fruit.AddComponent<Fruit>();
 		script.children = new[] { half, half };
 		script.cutEffect = Make("Cut");

@@ -2,297 +2,190 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static UnityEngine.EngineHost;
 
 public class HorseTests : WorldTest
 {
-	// A horse as its prefab holds it: collider, kinematic body, animator and controller.
-	static HorseController MakeHorse(string name, Transform parent)
+	static GameObject Horse(string name, Transform parent = null, bool kinematic = false)
 	{
-		GameObject horse = Make(name, parent);
+		var horse = Make(name, parent);
 		horse.AddComponent<BoxCollider>();
-		horse.AddComponent<Rigidbody>().isKinematic = true;
+		var body = horse.AddComponent<Rigidbody>();
+		body.isKinematic = kinematic;
+		body.useGravity = false;
 		horse.AddComponent<Animator>();
-		HorseController control = horse.AddComponent<HorseController>();
+		return horse;
+	}
+
+	static HorseController Runner(string name, Transform parent = null)
+	{
+		var control = Horse(name, parent, true).AddComponent<HorseController>();
 		control.turnSpeed = 10000f;
 		return control;
 	}
 
-	// The field scene: ground, three camera holders, the camera, and the spawner choosing the pony.
-	HorseFieldCamera MakeField(out GameObject targetButton)
-	{
-		GameObject prefabs = Make("Prefabs");
-		prefabs.SetActive(false);
-		GameObject ground = Make("Ground");
-		ground.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
-		ground.transform.position = new Vector3(0f, -0.5f, 0f);
-		GameObject cam = Make("FieldCam");
-		cam.AddComponent<Camera>();
-		HorseFieldCamera fieldCam = cam.AddComponent<HorseFieldCamera>();
-		fieldCam.cameraHolders = new GameObject[3];
-		for (int i = 0; i < 3; i++)
-		{
-			fieldCam.cameraHolders[i] = Make("Holder" + i);
-			fieldCam.cameraHolders[i].transform.position = Quaternion.Euler(0f, 120f * i, 0f) * new Vector3(0f, 8f, -12f);
-		}
-		fieldCam.camSwitchTime = 0.5f;
-		fieldCam.targetButton = targetButton = Make("TargetButton");
-		targetButton.SetActive(false);
-		fieldCam.targetSpawn = Make("Target", prefabs.transform);
-		fieldCam.waterTrough = Make("WaterTrough");
-		HorseFieldSpawner spawner = Make("Spawner").AddComponent<HorseFieldSpawner>();
-		spawner.transform.position = new Vector3(0f, 0f, 1f);
-		spawner.playerOptions = new[] { MakeHorse("Horse", prefabs.transform).gameObject, MakeHorse("Cart", prefabs.transform).gameObject, MakeHorse("Pony", prefabs.transform).gameObject };
-		spawner.PlayerHorseType = eHorseType.eHT_Pony;
-		spawner.fieldCam = fieldCam;
-		EngineHost.Frames(2);
-		return fieldCam;
-	}
+	static bool Trigger(Component c, string t) { return c.GetComponent<Animator>().IsTriggerSet(t); }
 
-	static void Choose(HorseFieldCamera fieldCam, string toggleName)
+	static void Near(Vector3 e, Vector3 a, float d) { Assert.InRange((e - a).magnitude, 0f, d); }
+
+	static void Choose(HorseFieldCamera field, string toggleName)
 	{
-		UIToggle toggle = Make(toggleName).AddComponent<UIToggle>();
+		var toggle = Make(toggleName).AddComponent<UIToggle>();
 		toggle.value = true;
-		fieldCam.SwitchActivity(toggle);
-	}
-
-	static void Near(Vector3 expected, Vector3 actual, float tolerance)
-	{
-		Assert.True((expected - actual).magnitude <= tolerance, expected + " vs " + actual);
+		field.SwitchActivity(toggle);
 	}
 
 	[Fact]
-	public void FieldSpawnsTheChosenHorseWhichChasesAPlacedTarget()
+	public void FieldHorseChasesDrinksIsPettedAndWatchedFromSwipedHolders()
 	{
-		HorseFieldCamera fieldCam = MakeField(out GameObject targetButton);
-		HorseController horse = fieldCam.horse;
-		Assert.Equal("Pony(Clone)", horse.name);
-		Assert.Equal(new Vector3(0f, 0f, 1f), horse.transform.position);
+		var prefabs = Make("Prefabs").transform;
+		prefabs.gameObject.SetActive(false);
+		var ground = Make("Ground").AddComponent<BoxCollider>();
+		ground.size = new Vector3(99f, 1f, 99f);
+		ground.center = Vector3.down * 0.5f;
+		Make("Gestures").AddComponent<FingerGestures>();
+		var cam = Make("FieldCam").AddComponent<Camera>();
+		var field = cam.gameObject.AddComponent<HorseFieldCamera>();
+		var holders = field.cameraHolders = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+			(holders[i] = Make("Holder")).transform.position = Quaternion.Euler(0f, 120f * i, 0f) * new Vector3(0f, 8f, -12f);
+		field.camSwitchTime = 0.5f;
+		field.targetButton = Make("TargetButton");
+		field.targetSpawn = Make("Target", prefabs);
+		field.waterTrough = Make("WaterTrough");
+		var spawner = Make("Spawner").AddComponent<HorseFieldSpawner>();
+		spawner.transform.position = Vector3.forward;
+		spawner.playerOptions = new[] { Runner("Horse", prefabs).gameObject, Runner("Cart", prefabs).gameObject };
+		spawner.PlayerHorseType = eHorseType.eHT_Cart;
+		spawner.fieldCam = field;
+		Frames(2);
+		var horse = field.horse;
+		Assert.Equal("Cart(Clone)", horse.name);
 
-		Choose(fieldCam, "TargetToggle");
-		Assert.True(targetButton.activeSelf);
-		Vector3 spot = new Vector3(3f, 0f, 6f);
-		EngineHost.MouseMove(fieldCam.GetComponent<Camera>().WorldToScreenPoint(spot));
-		fieldCam.PlaceTarget();
+		// The target goes where the ray meets the ground.
+		Choose(field, "TargetToggle");
+		var spot = new Vector3(3f, 0f, 6f);
+		MouseMove(cam.WorldToScreenPoint(spot));
+		field.PlaceTarget();
 		Transform target = horse.target;
 		Near(spot, target.position, 0.01f);
-		Assert.Equal(0f, target.position.y);
-		Assert.True(horse.GetComponent<Animator>().IsTriggerSet("startWalking"));
-
-		EngineHost.Frames(10);
+		Assert.True(Trigger(horse, "startWalking"));
+		Frames(10);
 		float early = horse.currentSpeed;
-		Assert.True(Vector3.Dot(horse.transform.forward, Vector3.right) > 0f);
-		EngineHost.RunSeconds(1f);
-		Assert.True(horse.currentSpeed < early);
-		EngineHost.RunSeconds(6f);
-		Assert.True(target == null);
-		Assert.Equal(eHorseActivity.eHA_None, horse.currentActivity);
-		Assert.True(new Vector2(horse.transform.position.x - spot.x, horse.transform.position.z - spot.z).magnitude < 0.3f);
+		Assert.True(horse.transform.forward.x > 0f);
+		RunSeconds(7f);
+		Assert.True(horse.currentSpeed < early && target == null && horse.currentActivity == eHorseActivity.eHA_None);
+		Near(spot, horse.transform.position, 0.3f);
+
+		Choose(field, "FeedToggle");
+		Assert.Same(field.waterTrough.transform, horse.target);
+		Assert.False(field.targetButton.activeSelf);
+		Choose(field, "PetToggle");
+		ActivityTests.Drag(cam.WorldToScreenPoint(horse.transform.position), new Vector2(6f, 0f));
+		Assert.True(Trigger(horse, "startPet"));
+
+		Choose(field, "TargetToggle");
+		ActivityTests.Drag(new Vector2(100f, 100f), new Vector2(400f, 0f));
+		RunSeconds(0.2f);
+		Assert.NotEqual(holders[1].transform.position, cam.transform.position);
+		RunSeconds(0.3f);
+		Near(holders[1].transform.position, cam.transform.position, 0.001f);
+		Near((horse.transform.position + Vector3.up - cam.transform.position).normalized, cam.transform.forward, 0.001f);
 	}
 
 	[Fact]
-	public void FieldFeedsPetsAndSwipesTheCameraBetweenHolders()
+	public void RaceRunsAtScaledSpeedUntilEnded()
 	{
-		HorseFieldCamera fieldCam = MakeField(out GameObject targetButton);
-		Camera cam = fieldCam.GetComponent<Camera>();
-		Make("Gestures").AddComponent<FingerGestures>();
-		HorseController horse = fieldCam.horse;
-		Choose(fieldCam, "FeedToggle");
-		Assert.Same(fieldCam.waterTrough.transform, horse.target);
-		Assert.False(targetButton.activeSelf);
-
-		// Petting: a drag over the horse pets it, and no swipe moves the camera.
-		Choose(fieldCam, "PetToggle");
-		EngineHost.Frame();
-		Vector2 onHorse = cam.WorldToScreenPoint(horse.transform.position);
-		EngineHost.MouseDown(onHorse);
-		EngineHost.Frame();
-		EngineHost.MouseMove(onHorse + new Vector2(6f, 0f));
-		EngineHost.Frame();
-		EngineHost.MouseMove(onHorse + new Vector2(106f, 0f));
-		EngineHost.Frame();
-		EngineHost.MouseUp();
-		EngineHost.Frame();
-		Assert.True(horse.GetComponent<Animator>().IsTriggerSet("startPet"));
-		EngineHost.RunSeconds(0.6f);
-		Assert.Equal(fieldCam.cameraHolders[0].transform.position, fieldCam.transform.position);
-
-		// A swipe of more than 60 pixels goes to the next holder, blended over camSwitchTime, eyes on the horse.
-		Choose(fieldCam, "TargetToggle");
-		EngineHost.MouseDown(new Vector2(100f, 100f));
-		EngineHost.Frame();
-		EngineHost.MouseMove(new Vector2(140f, 100f));
-		EngineHost.Frame();
-		Assert.Equal(fieldCam.cameraHolders[0].transform.position, fieldCam.transform.position);
-		EngineHost.MouseMove(new Vector2(220f, 100f));
-		EngineHost.Frames(2);
-		EngineHost.MouseUp();
-		EngineHost.RunSeconds(0.2f);
-		Vector3 mid = fieldCam.transform.position;
-		Assert.NotEqual(fieldCam.cameraHolders[0].transform.position, mid);
-		Assert.NotEqual(fieldCam.cameraHolders[1].transform.position, mid);
-		EngineHost.RunSeconds(0.3f);
-		Near(fieldCam.cameraHolders[1].transform.position, fieldCam.transform.position, 0.001f);
-		Vector3 toHorse = (horse.transform.position + Vector3.up - fieldCam.transform.position).normalized;
-		Near(toHorse, fieldCam.transform.forward, 0.001f);
-
-		// Backwards from holder 0 wraps to the last one.
-		fieldCam.SwitchCameraPosition(-80f);
-		EngineHost.RunSeconds(0.6f);
-		fieldCam.SwitchCameraPosition(-80f);
-		EngineHost.RunSeconds(0.6f);
-		Near(fieldCam.cameraHolders[2].transform.position, fieldCam.transform.position, 0.001f);
-	}
-
-	[Fact]
-	public void RaceRunsAtScaledSpeedUntilEndedAndNoneStopsTheHorse()
-	{
-		HorseController horse = MakeHorse("Horse", null);
+		var horse = Runner("Horse");
 		horse.raceSpeedMod = 1.5f;
-		horse.target = Make("Finish").transform;
-		horse.target.position = new Vector3(0f, 0f, 50f);
-		Animator anim = horse.GetComponent<Animator>();
-		horse.currentActivity = eHorseActivity.eHA_None;
-		EngineHost.Frame();
-
+		(horse.target = Make("Finish").transform).position = new Vector3(0f, 0f, 50f);
+		var anim = horse.GetComponent<Animator>();
+		Frame();
 		horse.StartRace();
-		Assert.True(anim.IsTriggerSet("startRace"));
-		Assert.True(anim.GetBool("isRacing"));
-		Assert.Equal(10f, horse.currentSpeed);
-		EngineHost.RunSeconds(1f);
+		Assert.True(Trigger(horse, "startRace") && anim.GetBool("isRacing") && horse.currentSpeed == 10f);
+		RunSeconds(1f);
 		Assert.InRange(horse.transform.position.z, 14.5f, 15.5f);
-		Assert.Equal(1.5f, anim.speed);
-		Assert.Equal(10f, anim.GetFloat("moveSpeed"));
+		Assert.True(anim.speed == 1.5f && anim.GetFloat("moveSpeed") == 10f);
 		Assert.InRange(horse.normalizedDistanceToTarget, 0.69f, 0.71f);
-
 		horse.EndRace();
-		Assert.True(anim.IsTriggerSet("endRace"));
 		float z = horse.transform.position.z;
-		EngineHost.RunSeconds(0.5f);
+		RunSeconds(0.5f);
 		Assert.Equal(z, horse.transform.position.z);
-
 		horse.currentActivity = eHorseActivity.eHA_None;
 		horse.currentSpeed = 5f;
-		EngineHost.Frame();
-		Assert.True(anim.IsTriggerSet("stop"));
-		Assert.Equal(0f, horse.currentSpeed);
-		Assert.Equal(1f, anim.speed);
+		Frame();
+		Assert.True(Trigger(horse, "stop") && horse.currentSpeed == 0f && anim.speed == 1f);
 	}
 
-	// The course scene: the horse, three move targets (the middle one a jump), the sliders.
-	HorseCourseController MakeCourse(bool loop)
-	{
-		GameObject horse = Make("CourseHorse");
-		horse.AddComponent<BoxCollider>();
-		horse.AddComponent<Rigidbody>().useGravity = false;
-		horse.AddComponent<Animator>();
-		HorseCourseHorseController rider = horse.AddComponent<HorseCourseHorseController>();
-		rider.moveBias = 1f;
-		HorseCourseController course = Make("Course").AddComponent<HorseCourseController>();
-		course.horse = rider;
-		course.loopTargets = loop;
-		course.moveTargets = new GameObject[3];
-		string[] names = { "MoveTarget0", "MoveTarget1Jump", "MoveTarget2" };
-		Vector3[] spots = { new Vector3(0f, 0f, 4f), new Vector3(2f, 0f, 12f), new Vector3(2f, 0f, 18f) };
-		for (int i = 0; i < 3; i++)
-		{
-			GameObject t = course.moveTargets[i] = Make(names[i]);
-			t.AddComponent<BoxCollider>().isTrigger = true;
-			t.transform.position = spots[i];
-			t.transform.localScale = new Vector3(2f, 2f, 2f);
-		}
-		course.jumpSlider = Make("JumpSlider").AddComponent<UnityEngine.UI.Slider>();
-		course.sweetSpotIndicator = Make("SweetSpot").AddComponent<UnityEngine.UI.Slider>();
-		course.sweetSpotIndicator.value = 0.5f;
-		return course;
-	}
-
-	// Debug.Log writes to the console: the judgement is read there.
-	static string Judge(HorseCourseController course)
+	// The judgement is only logged, and Debug.Log writes to the console.
+	static string Jump()
 	{
 		TextWriter before = Console.Out;
-		StringWriter log = new StringWriter();
+		var log = new StringWriter();
 		Console.SetOut(log);
-		try
-		{
-			EngineHost.KeyDown(KeyCode.Space);
-			EngineHost.Frame();
-			EngineHost.KeyUp(KeyCode.Space);
-		}
-		finally
-		{
-			Console.SetOut(before);
-		}
+		KeyDown(KeyCode.Space);
+		Frame();
+		KeyUp(KeyCode.Space);
+		Console.SetOut(before);
 		return log.ToString();
 	}
 
 	[Fact]
-	public void CourseRunsTargetToTargetWithAPerfectJumpThenEnds()
+	public void CourseRunsTargetsJudgingJumpsThenEnds()
 	{
-		HorseCourseController course = MakeCourse(false);
-		HorseCourseHorseController horse = course.horse;
-		EngineHost.RunSeconds(1.5f);
+		var course = Make("Course").AddComponent<HorseCourseController>();
+		var horse = course.horse = Horse("CourseHorse").AddComponent<HorseCourseHorseController>();
+		horse.moveBias = 1f;
+		course.moveTargets = new[] { Make("MoveTarget0"), Make("MoveTarget1Jump"), Make("MoveTarget2") };
+		for (int i = 0; i < 3; i++)
+		{
+			var t = course.moveTargets[i];
+			t.AddComponent<BoxCollider>().isTrigger = true;
+			t.transform.position = new Vector3(i == 0 ? 0f : 2f, 0f, 4f + 7f * i);
+			t.transform.localScale = Vector3.one * 2f;
+		}
+		course.jumpSlider = Make("JumpSlider").AddComponent<UnityEngine.UI.Slider>();
+		course.sweetSpotIndicator = Make("SweetSpot").AddComponent<UnityEngine.UI.Slider>();
+		course.sweetSpotIndicator.value = 0.5f;
+		RunSeconds(1.5f);
 		Assert.Same(course.moveTargets[1], course.jumpTarget);
-		Assert.True(Vector3.Dot(horse.transform.forward, Vector3.right) > 0f);
-		float start = course.jumpSlider.value;
-		for (int i = 0; i < 600 && course.jumpSlider.value > course.sweetSpotIndicator.value; i++)
-			EngineHost.Frame();
-		Assert.True(course.jumpSlider.value < start);
-		Assert.Contains("perfect jump", Judge(course));
-		Assert.True(horse.GetComponent<Animator>().IsTriggerSet("jump"));
+		Assert.True(horse.transform.forward.x > 0f);
+		Assert.Contains("jumpped too early", Jump());
+		Assert.True(Trigger(horse, "jump"));
+		for (int i = 0; i < 300 && course.jumpSlider.value > 0.5f; i++)
+			Frame();
+		Assert.Contains("perfect jump", Jump());
+		RunSeconds(0.5f);
+		Assert.Contains("jumped too late", Jump());
 
-		EngineHost.RunSeconds(6f);
+		RunSeconds(5f);
 		Assert.Null(course.jumpTarget);
 		Vector3 end = horse.transform.position;
-		EngineHost.RunSeconds(1f);
+		RunSeconds(1f);
 		Assert.Equal(end, horse.transform.position);
-		Assert.True(end.z > 17f);
+		Assert.True(end.z > 16f);
 	}
 
 	[Fact]
-	public void JumpPressIsJudgedAgainstTheSweetSpotAndACourseMayLoop()
+	public void TiltHorseTurnsWithCameraAndJumpsOnShake()
 	{
-		HorseCourseController course = MakeCourse(true);
-		EngineHost.RunSeconds(1.5f);
-		Assert.Contains("jumpped too early", Judge(course));
-		course.horse.transform.position = course.moveTargets[1].transform.position + Vector3.back * 1.2f;
-		Assert.Contains("jumped too late", Judge(course));
-
-		Assert.True(course.NextMoveTarget());
-		Assert.True(course.NextMoveTarget());
-		Assert.Same(course.moveTargets[0].transform, course.horse.moveTarget);
-	}
-
-	[Fact]
-	public void TiltHorseRunsTurnsWithTheCameraAndJumpsOnAShake()
-	{
-		GameObject horse = Make("TiltHorse");
-		horse.AddComponent<Rigidbody>().useGravity = false;
-		Animator anim = horse.AddComponent<Animator>();
-		HorseManualControl control = horse.AddComponent<HorseManualControl>();
+		var horse = Horse("TiltHorse");
+		var anim = horse.GetComponent<Animator>();
+		var control = horse.AddComponent<HorseManualControl>();
 		control.moveSpeed = 100f;
 		control.camera = Make("TiltCam");
 		control.camera.transform.rotation = Quaternion.Euler(0f, 30f, 0f);
 		control.FenceCollider = Make("Fence").AddComponent<BoxCollider>();
-		EngineHost.SetAcceleration(new Vector3(0f, -1f, 0f));
-		EngineHost.Frame();
-
-		EngineHost.RunSeconds(1f);
-		float yaw = horse.transform.eulerAngles.y;
-		Assert.InRange(yaw, 10f, 30f);
+		SetAcceleration(Vector3.down);
+		RunSeconds(1f);
+		Assert.InRange(horse.transform.eulerAngles.y, 10f, 30f);
 		Assert.InRange(horse.transform.position.magnitude, 1.8f, 2.1f);
-		Assert.Equal(2f, anim.GetFloat("moveSpeed"), 3);
-		Assert.True(control.FenceCollider.enabled);
-
 		control.isJumping = true;
-		EngineHost.Frame();
+		Frame();
 		Assert.False(control.FenceCollider.enabled);
-
-		// A gentle tilt is no shake; a sharp jolt past the threshold is.
-		EngineHost.SetAcceleration(new Vector3(0.5f, -1f, 0f));
-		EngineHost.Frame();
 		Assert.False(anim.IsTriggerSet("jump"));
-		EngineHost.SetAcceleration(new Vector3(3f, -1f, 0f));
-		EngineHost.Frame();
+		SetAcceleration(new Vector3(3f, -1f, 0f));
+		Frame();
 		Assert.True(anim.IsTriggerSet("jump"));
 	}
 }

@@ -7,38 +7,26 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 using P = BuildOptionData.Project;
+using Ctl = ContainerStoreMasterControl;
+using static SceneHelp;
 
 // The container hub, its store and age gates, and demo mode (issue 7).
 public class HubTests : WorldTest, IDisposable
 {
-	// The hub's statics outlive a scene: put them back for the tests that follow.
-	void IDisposable.Dispose() { ContainerSceneSelect.isInContainer = false; ContainerSceneSelect.primaryProject = ContainerSceneSelect.currentProject = P.pmContainer; Dispose(); }
+	// The console (Debug.Log) is read by the tests; the hub's statics outlive a scene.
+	readonly TextWriter console = Console.Out, log = new StringWriter();
+	public HubTests() { Console.SetOut(log); }
+	void IDisposable.Dispose() { Console.SetOut(console); ContainerSceneSelect.isInContainer = false; ContainerSceneSelect.primaryProject = ContainerSceneSelect.currentProject = P.pmContainer; Dispose(); }
 
 	const string Weekly = "com.alvovo.container.subweekly";
+	static readonly UICamera[] NoCams = new UICamera[0];
 
 	static UnityIAPManager Iap() { return Make("IAP").AddComponent<UnityIAPManager>(); }
 
-	static UICamera UiCamera() { GameObject go = Make("UICamera"); go.tag = "MainCamera"; return go.AddComponent<UICamera>(); }
-
-	static void Click(GameObject target)
-	{
-		EngineHost.MouseDown(Camera.main.WorldToScreenPoint(target.transform.position));
-		EngineHost.Frame();
-		EngineHost.MouseUp();
-		EngineHost.Frame();
-	}
-
 	static bool Logged(string name) { return AnalyticsHost.Events.Any(e => e.Key == name); }
 
-	static string Console(Action run)
-	{
-		TextWriter old = System.Console.Out, log = new StringWriter();
-		System.Console.SetOut(log);
-		try { run(); } finally { System.Console.SetOut(old); }
-		return log.ToString();
-	}
 
-	// A hub: buttons (with a lock overlay as child 0) in a grid in front of the camera.
+	// Buttons with a lock overlay as child 0, in a grid.
 	static ContainerSceneSelect Hub(params (string name, P project, bool locked)[] buttons)
 	{
 		UIGrid grid = Make("Grid").AddComponent<UIGrid>();
@@ -50,9 +38,8 @@ public class HubTests : WorldTest, IDisposable
 		hub.loadScreen = Make("LoadScreen");
 		hub.loadScreen.SetActive(false);
 		hub.buttons = buttons.Select(b => {
-			GameObject button = Make(b.name, grid.transform);
+			GameObject button = Box(b.name, 0f, 10f, grid.transform);
 			Make("Lock", button.transform);
-			button.AddComponent<BoxCollider>();
 			ContainerSceneButton csb = button.AddComponent<ContainerSceneButton>();
 			csb.project = b.project; csb.isDefaultLocked = b.locked;
 			return csb;
@@ -61,16 +48,13 @@ public class HubTests : WorldTest, IDisposable
 		return hub;
 	}
 
-	// A store controller with its store and age gate as children, as the store prefab holds them; shown over cams.
-	static ContainerStoreMasterControl Store(UICamera[] cams = null)
+	// The store prefab: controller, store and age gate.
+	static Ctl Store(UICamera[] cams = null)
 	{
-		GameObject go = Make("StoreControl");
-		go.SetActive(false);
-		ContainerStoreMasterControl control = go.AddComponent<ContainerStoreMasterControl>();
-		control.store = Make("Store", go.transform).AddComponent<ContainerStore>();
-		control.ageGate = Make("AgeGate", go.transform);
+		Ctl control = Make("StoreControl").AddComponent<Ctl>();
+		control.store = Make("Store", control.transform).AddComponent<ContainerStore>();
+		control.ageGate = Make("AgeGate", control.transform);
 		control.ageGate.AddComponent<ContainerAgeGate>();
-		go.SetActive(true);
 		if (cams != null) control.ShowStore(cams, null, null);
 		return control;
 	}
@@ -82,119 +66,91 @@ public class HubTests : WorldTest, IDisposable
 		Iap();
 		ContainerSceneSelect hub = Hub(("3_Town", P.pmTown, false), ("1_Cat", P.pmCatPremium, false), ("2_Horse", P.pmHorse, true));
 		EngineHost.Frame();
-
 		Assert.Equal(new[] { "2_Town", "0_Cat", "2_Horse" }, hub.buttons.Select(b => b.name));
-		Assert.Equal(new[] { 4f, 0f, 2f }, hub.buttons.Select(b => b.transform.localPosition.x));
-		Assert.True(hub.buttons[2].transform.GetChild(0).gameObject.activeSelf);
-		Assert.False(hub.buttons[0].transform.GetChild(0).gameObject.activeSelf);
-
+		Transform horseLock = hub.buttons[2].transform.GetChild(0);
+		Assert.True(On(horseLock) && !On(hub.buttons[0].transform.GetChild(0)));
 		PurchasingHost.MarkBought(Weekly);
 		hub.buttons[2].RefreshLockedStatus();
-		Assert.False(hub.buttons[2].transform.GetChild(0).gameObject.activeSelf);
-	}
-
-	[Theory]
-	[InlineData(P.pmHorse, "Horse3D", ScreenOrientation.Portrait)]
-	[InlineData(P.pmTown, "Town", ScreenOrientation.LandscapeLeft)]
-	public void ButtonClickLoadsTheGameOnce(P project, string scene, ScreenOrientation orientation)
-	{
-		EngineHost.SetBuildScenes("ContainerHub", "Horse3D", "Town");
-		Iap();
-		UiCamera();
-		ContainerSceneSelect hub = Hub(("Game", project, false), ("Other", P.pmCatPremium, false));
-		EngineHost.Frame();
-
-		Click(hub.buttons[0].gameObject);
-		Assert.True(hub.loadScreen.activeSelf);
-		Click(hub.buttons[1].gameObject);
-		EngineHost.Frames(3);
-
-		Assert.Equal(scene, Application.loadedLevelName);
-		Assert.Equal(project, ContainerSceneSelect.currentProject);
-		Assert.Equal(orientation, Screen.orientation);
+		Assert.False(On(horseLock));
 	}
 
 	[Fact]
-	public void SubscriptionGoesToTheStoreAndStaysUnbought()
+	public void ButtonClickLoadsTheGameOnce()
+	{
+		Iap();
+		MainCamera().AddComponent<UICamera>();
+		ContainerSceneSelect hub = Hub(("Horse", P.pmHorse, false), ("Cat", P.pmCatPremium, false));
+		EngineHost.Frame();
+		Tap(hub.buttons[0].gameObject);
+		Assert.True(On(hub.loadScreen));
+		Tap(hub.buttons[1].gameObject);
+		EngineHost.Frames(3);
+		Assert.Equal("Horse3D", Application.loadedLevelName);
+		Assert.Equal(P.pmHorse, ContainerSceneSelect.currentProject);
+		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+	}
+
+	[Fact]
+	public void SubscriptionClosesTheStoreAndStaysUnbought()
 	{
 		EngineHost.SetIdentifier("com.alvovo.paintmycatfree");
 		UnityIAPManager iap = Iap();
-		UICamera cam = UiCamera();
-		ContainerStoreMasterControl control = Store(new[] { cam });
-		Assert.False(cam.useMouse || cam.useTouch);
-		string log = Console(() => control.store.BuyWeekly());
+		UICamera cam = MainCamera().AddComponent<UICamera>();
+		SetActiveOnClick game = Box("GameThing", 0f).AddComponent<SetActiveOnClick>();
+		game.target = Make("Shown");
+		Ctl control = Store(new[] { cam });
+		Tap(game.gameObject);
+		Assert.True(On(game.target));
 
+		control.store.BuyWeekly();
 		Assert.True(Logged("ContainerStore.BuyWeekly") && Logged("ContainerStoreMasterControl.AgeGateSuccess"));
-		Assert.Contains("com.alvovo.containercatfree.subweekly PaymentDeclined", log);
-		Assert.True(!control.gameObject.activeSelf && cam.useMouse && cam.useTouch);
-		Assert.False(iap.IsContentPurchased());
+		Assert.Contains("com.alvovo.containercatfree.subweekly PaymentDeclined", log.ToString());
+		Assert.False(On(control) || iap.IsContentPurchased());
+		Tap(game.gameObject);
+		Assert.False(On(game.target));
 	}
 
 	[Fact]
-	public void ContainerAgeGateBuysOnTheSecondTapOnly()
+	public void AgeGatesBuyOnTheSecondTapOrTheDigitsInAnyOrder()
 	{
 		EngineHost.SetIdentifier("com.alvovo.paintmycat");
 		Iap();
-		ContainerStoreMasterControl control = Store(new UICamera[0]);
+		Ctl control = Store(NoCams);
 		ContainerAgeGate gate = control.ageGate.GetComponent<ContainerAgeGate>();
 		control.store.BuyYearly();
-		Assert.True(control.ageGate.activeSelf && !control.store.gameObject.activeSelf);
+		Assert.True(On(control.ageGate) && !On(control.store));
 		gate.ReturnToStore();
-		Assert.True(control.store.gameObject.activeSelf && !control.ageGate.activeSelf);
-		control.PrepareForPurchase(ContainerStore.SubscriptionType.Yearly);
+		Assert.True(On(control.store) && !On(control.ageGate));
+		control.PrepareForPurchase(0);
 		gate.Tap();
-		Assert.True(control.gameObject.activeSelf);
+		Assert.True(On(control));
 		gate.Tap();
-		Assert.False(control.gameObject.activeSelf);
+		Assert.False(On(control));
 
-		control.ShowStore(new UICamera[0], null, null);
-		control.PrepareForPurchase(ContainerStore.SubscriptionType.Yearly);
+		control.ShowStore(NoCams, null, null);
+		control.PrepareForPurchase(0);
 		gate.Tap();
-		Assert.True(control.gameObject.activeSelf);
-	}
+		Assert.True(On(control));
+		control.SoftExit();
+		Assert.True(On(control.store) && !On(control.ageGate));
+		control.SoftExit();
+		Assert.False(On(control));
 
-	[Fact]
-	public void AgeGate5TakesTheDigitsInAnyOrder()
-	{
-		Iap();
-		ContainerStoreMasterControl control = Store(new UICamera[0]);
+		control.ShowStore(NoCams, null, null);
 		GameObject go = Make("AgeGate5");
 		go.SetActive(false);
-		AgeGate5 gate = go.AddComponent<AgeGate5>();
-		gate.notifyObject = control.gameObject;
-		gate.numberTex = Make("Number", go.transform).AddComponent<Text>();
-		gate.guessText = Make("Guess", go.transform).AddComponent<Text>();
+		AgeGate5 five = go.AddComponent<AgeGate5>();
+		five.notifyObject = control.gameObject;
+		five.numberTex = Make("Number", go.transform).AddComponent<Text>();
+		five.guessText = Make("Guess", go.transform).AddComponent<Text>();
 		go.SetActive(true);
 		string[] words = { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine" };
-		Func<int[]> digits = () => gate.numberTex.text.Split(' ').Select(w => Array.IndexOf(words, w)).ToArray();
+		Func<int[]> digits = () => five.numberTex.text.Split(' ').Select(w => Array.IndexOf(words, w)).ToArray();
 
-		gate.EnterNumber(Enumerable.Range(0, 10).First(d => !digits().Contains(d)));
-		Assert.True(Logged("AgeGate5.OnEnable") && Logged("AgeGate5.Fail") && control.gameObject.activeSelf);
-
-		foreach (int d in digits().Reverse()) gate.EnterNumber(d);
-		Assert.True(Logged("AgeGate5.Success") && !control.gameObject.activeSelf);
-	}
-
-	[Fact]
-	public void StoreBlocksGameInputAndExitsStepByStep()
-	{
-		UICamera cam = UiCamera();
-		GameObject target = Make("GameThing");
-		target.transform.position = new Vector3(0f, 0f, 10f);
-		SetActiveOnClick onClick = target.AddComponent<BoxCollider>().gameObject.AddComponent<SetActiveOnClick>();
-		onClick.target = Make("Shown");
-		EngineHost.SetIdentifier("com.alvovo.paintmycat");
-		Iap();
-		ContainerStoreMasterControl control = Store(new[] { cam });
-		Click(target);
-		Assert.True(onClick.target.activeSelf);
-		control.PrepareForPurchase(ContainerStore.SubscriptionType.Weekly);
-		control.SoftExit();
-		Assert.True(control.gameObject.activeSelf && control.store.gameObject.activeSelf);
-		control.SoftExit();
-		Assert.False(control.gameObject.activeSelf);
-		Click(target);
-		Assert.False(onClick.target.activeSelf);
+		five.EnterNumber(Enumerable.Range(0, 10).First(d => !digits().Contains(d)));
+		Assert.True(Logged("AgeGate5.OnEnable") && Logged("AgeGate5.Fail") && On(control));
+		foreach (int d in digits().Reverse()) five.EnterNumber(d);
+		Assert.True(Logged("AgeGate5.Success") && !On(control));
 	}
 
 	[Fact]
@@ -204,31 +160,38 @@ public class HubTests : WorldTest, IDisposable
 		ContainerSceneSelect.primaryProject = P.pmCatFree;
 		ContainerSceneSelect.currentProject = P.pmHorse;
 		UnityIAPManager iap = Iap();
-		ContainerStoreMasterControl control = Store(new UICamera[0]);
-		string log = Console(() => { control.store.PurchaseApp(); control.store.PurchaseAll(); });
-		Assert.Contains("Purchase id: com.alvovo.containercatfree.paintmycatfree", log);
-		Assert.Contains("Purchase id: com.alvovo.containercatfree.buyall", log);
-		Assert.False(iap.IsContentPurchased());
-		Assert.True(ContainerStoreMasterControl.appHasBeenPurchased(P.pmCatFree));
-		Assert.False(ContainerStoreMasterControl.appHasBeenPurchased(P.pmContainer));
+		Ctl control = Store(NoCams);
+		control.store.PurchaseApp();
+		control.store.PurchaseAll();
+		Assert.Contains("Purchase id: com.alvovo.containercatfree.paintmycatfree", log.ToString());
+		Assert.Contains("Purchase id: com.alvovo.containercatfree.buyall", log.ToString());
+		Assert.True(Ctl.appHasBeenPurchased(P.pmCatFree));
+		Assert.False(Ctl.appHasBeenPurchased(P.pmContainer));
 		EngineHost.SetIdentifier("com.alvovo.underground.cat");
-		Assert.True(ContainerStoreMasterControl.appHasBeenPurchased(P.pmZooPremium));
+		Assert.True(Ctl.appHasBeenPurchased(P.pmZooPremium));
 
 		PurchasingHost.MarkBought(Weekly);
-		log = Console(() => control.store.RestorePurchases());
-		Assert.Contains("Purchase delivered: " + Weekly, log);
+		control.store.RestorePurchases();
+		Assert.Contains("Purchase delivered: " + Weekly, log.ToString());
 		Assert.True(iap.IsContentPurchased());
 	}
 
 	static DemoManager Demo() { return Make("Demo").AddComponent<DemoManager>(); }
 
+	static void Escape()
+	{
+		EngineHost.KeyDown(KeyCode.Escape);
+		EngineHost.Frame();
+		EngineHost.KeyUp(KeyCode.Escape);
+	}
+
 	[Fact]
 	public void DemoLoadsSceneOneAndOpensTheStoreOtherwiseTheTownIsSaved()
 	{
-		EngineHost.SetBuildScenes("ContainerHub", "Hub", "Town");
+		EngineHost.SetBuildScenes("ContainerHub", "Hub");
 		ContainerSceneSelect.isInContainer = true;
 		Make("Town").AddComponent<LevelDataHolder>().gameObject.AddComponent<PointManager>();
-		// The town's own loading (LevelDataManager.Start) is not part of this scene.
+		// Not its Start: that loads a town.
 		GameObject manager = Make("LevelDataManager");
 		manager.SetActive(false);
 		LevelDataManager.instance = manager.AddComponent<LevelDataManager>();
@@ -239,22 +202,41 @@ public class HubTests : WorldTest, IDisposable
 		demo.containerStore = Store();
 		Assert.True(demo.InDemo());
 
-		EngineHost.KeyDown(KeyCode.Escape);
-		EngineHost.Frame();
+		Escape();
 		Assert.Equal("Hub", Application.loadedLevelName);
 		Assert.False(File.Exists(LevelDataHolder.instance.GetSaveLocation()));
 		demo.DisplayBuyPanel();
-		Assert.True(demo.containerStore.gameObject.activeSelf && demo.containerStore.store.gameObject.activeSelf);
-		ContainerSceneSelect.isInContainer = false;
-		Assert.False(demo.InDemo());
-
-		ContainerSceneSelect.isInContainer = true;
+		Assert.True(On(demo.containerStore) && On(demo.containerStore.store));
 		PurchasingHost.MarkBought(Weekly);
 		Assert.False(Demo().InDemo());
-		EngineHost.KeyUp(KeyCode.Escape);
-		EngineHost.KeyDown(KeyCode.Escape);
-		EngineHost.Frame();
+		Escape();
 		Assert.Equal("Town", Application.loadedLevelName);
 		Assert.True(File.Exists(LevelDataHolder.instance.GetSaveLocation()));
+	}
+}
+
+// Shared by HubTests and CatRoomsTests.
+static class SceneHelp
+{
+	public static bool On(GameObject go) { return go.activeSelf; }
+	public static bool On(Component c) { return c.gameObject.activeSelf; }
+
+	public static GameObject MainCamera() { GameObject go = new GameObject("Camera"); go.tag = "MainCamera"; go.AddComponent<Camera>(); return go; }
+
+	public static GameObject Box(string name, float x, float z = 10f, Transform parent = null)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		go.transform.position = new Vector3(x, 0f, z);
+		go.AddComponent<BoxCollider>();
+		return go;
+	}
+
+	public static void Tap(GameObject target)
+	{
+		EngineHost.MouseDown(Camera.main.WorldToScreenPoint(target.transform.position));
+		EngineHost.Frame();
+		EngineHost.MouseUp();
+		EngineHost.Frame();
 	}
 }

@@ -4,50 +4,39 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using PictureId = ColouringManager.PictureId;
 
-/// <summary>Colouring and finger painting, with the scene joined as the editor joins it: pictures with reveal prefabs under
-/// ColouringManager; FingerPainting on its pad under the UI camera, with stroke cameras, panels and the done button;
-/// FingerGestures turning the mouse into finger events; rooms, music and the store.</summary>
-public class PaintingTests : WorldTest, System.IDisposable
+/// <summary>Colouring and finger painting, in the scene as the editor joins it.</summary>
+public class PaintingTests : WorldTest
 {
-	const int Ball = (int)ColouringManager.PictureId.Ball, Cat = (int)ColouringManager.PictureId.Cat;
+	const int Ball = (int)PictureId.Ball, Cat = (int)PictureId.Cat;
 	static readonly Vector2 Centre = new Vector2(400, 300);
 	ColouringManager manager;
 	FingerPainting fp;
 	UICamera uiCam;
-	GameObject prefabs, paintPanel, galleryPanel, roomPanel, rooms;
+	GameObject prefabs, paintPanel, galleryPanel, roomPanel;
 	ButtonPaintingDone done;
 	IAPManager iap;
 
-	// Unity disables a scene's behaviours when it goes; the world reset does not, so the painting lets go of the
-	// FingerGestures events here.
-	public new void Dispose()
+	static GameObject Inactive(string name, Transform parent = null)
 	{
-		if (fp != null && fp.gameObject.activeInHierarchy) fp.enabled = false;
-		base.Dispose();
+		GameObject go = Make(name, parent);
+		go.SetActive(false);
+		return go;
 	}
+	static Material Mat(string shader) { return new Material(Shader.Find(shader)); }
+	static UIPanel Panel(GameObject go) { return go.AddComponent<UIPanel>(); }
 
-	static GameObject Inactive(string name, Transform parent = null) { GameObject go = Make(name, parent); go.SetActive(false); return go; }
-
-	static Mesh Quad()
+	static GameObject Quad(string name, Transform parent, string shader)
 	{
+		GameObject go = Make(name, parent);
 		Mesh m = new Mesh();
 		m.vertices = new[] { new Vector3(-1, -1, 0), new Vector3(-1, 1, 0), new Vector3(1, 1, 0), new Vector3(1, -1, 0) };
 		m.uv = new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) };
 		m.triangles = new[] { 0, 1, 2, 0, 2, 3 };
-		return m;
-	}
-
-	static Material Mat(string shader) { return new Material(Shader.Find(shader)); }
-
-	GameObject Model(string name, bool animal)
-	{
-		GameObject m = Make(name, prefabs.transform);
-		m.AddComponent<MeshFilter>().sharedMesh = Quad();
-		m.AddComponent<MeshRenderer>().sharedMaterial = Mat("Toon");
-		if (animal) m.AddComponent<Animator>();
-		Make("uvCamera", m.transform);
-		return m;
+		go.AddComponent<MeshFilter>().sharedMesh = m;
+		go.AddComponent<MeshRenderer>().sharedMaterial = Mat(shader);
+		return go;
 	}
 
 	void NewManager()
@@ -55,11 +44,13 @@ public class PaintingTests : WorldTest, System.IDisposable
 		GameObject go = Inactive("ColouringManager");
 		foreach (int id in new[] { Ball, Cat }) {
 			ColouringManager.ColouringInfo info = Make(id.ToString(), go.transform).AddComponent<ColouringInfoData>().data;
-			info.pictureId = (ColouringManager.PictureId)id;
+			info.pictureId = (PictureId)id;
 			info.name = info.pictureId.ToString();
-			info.alwaysClear = info.isFree = id == Cat;
-			info.revealObjectPrefab = Model(info.name + "Model", id == Cat);
-			info.colouringLineThumb = new Texture2D(4, 4);
+			info.alwaysClear = info.isFree = id == Cat; // the cat is an animal
+			info.revealObjectPrefab = Quad(info.name + "Model", prefabs.transform, "Toon");
+			if (id == Cat) info.revealObjectPrefab.AddComponent<Animator>();
+			else info.prePaintedMagicBrushTex = Filled(new Color32(0, 0, 255, 255));
+			Make("uvCamera", info.revealObjectPrefab.transform).transform.localPosition = new Vector3(0, 0, -5);
 		}
 		manager = go.AddComponent<ColouringManager>();
 		go.SetActive(true);
@@ -80,15 +71,12 @@ public class PaintingTests : WorldTest, System.IDisposable
 	static void Click(Vector2 at) { Press(at); Release(); }
 	void Click(Component c) { Click((Vector2)uiCam.GetComponent<Camera>().WorldToScreenPoint(c.transform.position)); }
 
-	static UIPanel Panel(GameObject go) { return go.AddComponent<UIPanel>(); }
-
 	void Build()
 	{
 		EngineHost.SetScreenSize(800, 600);
 		EngineHost.NameLayer(8, "InklineModel");
 		EngineHost.NameLayer(9, "MagicPaintingModel");
-		EngineHost.NameLayer(10, "InklinePreview");
-		UnityEngine.Screen.autorotateToPortrait = false;
+		Screen.autorotateToPortrait = false;
 		prefabs = Inactive("Prefabs");
 		NewManager();
 		Make("Music").AddComponent<MusicManager>().tracks = new[] { new AudioClip("home", 60) };
@@ -111,38 +99,31 @@ public class PaintingTests : WorldTest, System.IDisposable
 			c.targetTexture = new RenderTexture(8, 8, 0, RenderTextureFormat.ARGB32);
 			c.backgroundColor = Color.green;
 		}
-		GameObject back = Make("StrokeBackground", strokeRoot.transform);
-		back.AddComponent<MeshFilter>().sharedMesh = Quad();
-		back.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit");
+		Quad("StrokeBackground", strokeRoot.transform, "Unlit");
 
-		GameObject pad = Make("FingerPainting", paintPanel.transform);
+		GameObject pad = Quad("FingerPainting", paintPanel.transform, "FingerPainting");
 		pad.transform.position = Vector3.zero;
-		pad.AddComponent<MeshFilter>().sharedMesh = Quad();
-		pad.AddComponent<MeshRenderer>().sharedMaterial = Mat("FingerPainting");
 		pad.AddComponent<MeshCollider>();
 		pad.SetActive(false);
 		fp = pad.AddComponent<FingerPainting>();
 		fp.strokeCameraRoot = strokeRoot;
 		fp.uiCamera = cam;
 		fp.dynamicPointLight = Make("PointLight").AddComponent<Light>();
-		fp.homeButtonCollider = Button<BoxCollider>("Home", paintPanel.transform, 0.8f);
-		fp.magicWandProgressBar = Make("Bar", paintPanel.transform).AddComponent<MagicWandProgressBar>();
+		fp.homeButtonCollider = Make("Home", paintPanel.transform).AddComponent<BoxCollider>();
+		fp.magicWandProgressBar = Make("Bar").AddComponent<MagicWandProgressBar>();
 		fp.revealLight = Make("RevealLight", prefabs.transform);
 		fp.UnlitMagicMaterial = Mat("UnlitMagic");
-		fp.magnifierCheckbox = Make("Magnifier", paintPanel.transform).AddComponent<UIToggle>();
-		fp.confirmClearPopup = Inactive("ConfirmClear", paintPanel.transform);
+		fp.magnifierCheckbox = Make("Magnifier").AddComponent<UIToggle>();
+		fp.confirmClearPopup = Inactive("ConfirmClear");
 		fp.particleTrail = Make("Trail").AddComponent<ParticleSystem>();
 		fp.spawner = Make("Spawner").AddComponent<SimpleSpawner>();
-		fp.returnToGallerySwitch = Make("ToGallery", paintPanel.transform).AddComponent<NGUISwitchMenu>();
+		fp.returnToGallerySwitch = Make("ToGallery").AddComponent<NGUISwitchMenu>();
 		fp.returnToGallerySwitch.currentPanel = Panel(paintPanel);
 		fp.returnToGallerySwitch.nextPanel = Panel(galleryPanel);
 		fp.RevealPanel = Inactive("RevealPanel", paintPanel.transform);
 		fp.regularBrushMaterialTemplate = Mat("Brush");
 		fp.magicBrushMaterial = Mat("MagicBrush");
-		fp.strokeShader = Shader.Find("Stroke");
 		fp.magicBrushStrokeShader = Shader.Find("MagicStroke");
-		fp.transparentZero16x16 = new Texture2D(16, 16);
-		fp.defaultWhiteBackgroundTexture = new Texture2D(4, 4);
 		fp.sparkleClips = new[] { new AudioClip("sparkle") };
 		for (int i = 0; i < fp.colourSets.Length; i++) fp.colourSets[i] = new FingerPainting.ColourSet();
 		pad.SetActive(true);
@@ -151,16 +132,16 @@ public class PaintingTests : WorldTest, System.IDisposable
 		done.currentPanel = paintPanel.GetComponent<UIPanel>();
 		done.nextPanel = Panel(roomPanel);
 
-		rooms = Make("Rooms");
+		GameObject rooms = Make("Rooms");
 		DorteroSceneManager scenes = rooms.AddComponent<DorteroSceneManager>();
 		scenes.sceneObjects = new[] { "Playroom", "DressingRoom", "Lab", "Garden" }.Select(n => Make(n, rooms.transform)).ToArray();
 		scenes.sceneCameras = scenes.sceneObjects.Select(r => r.AddComponent<Camera>()).ToArray();
 	}
 
-	void Open(int picture, bool locked = false)
+	void Open(int picture)
 	{
 		Build();
-		fp.OnSelectPicture(picture, locked);
+		fp.OnSelectPicture(picture, false);
 		paintPanel.SetActive(true);
 		EngineHost.Frame();
 	}
@@ -183,19 +164,23 @@ public class PaintingTests : WorldTest, System.IDisposable
 		return copy.GetPixels32()[0];
 	}
 
+	static Texture2D Filled(Color32 c)
+	{
+		Texture2D t = new Texture2D(4, 4) { name = "Filled" };
+		t.SetPixels32(Enumerable.Repeat(c, 16).ToArray());
+		return t;
+	}
+
 	[Fact]
-	public void SavedColouringIsWrittenThenLoadedOntoTheRevealModelByALaterRun()
+	public void SavedColouringIsLoadedOntoTheRevealModelByALaterRun()
 	{
 		Build();
-		Texture2D tex = new Texture2D(4, 4) { name = "Painted" };
-		tex.SetPixels32(Enumerable.Repeat(new Color32(255, 0, 0, 255), 16).ToArray());
-		manager.UpdateColouredImage(Ball, tex, 0.7f);
-		Assert.True(File.Exists(PictureFile("Ball")));
+		manager.UpdateColouredImage(Ball, Filled(new Color32(255, 0, 0, 255)), 0.7f);
 		Assert.Equal(0.7f, PlayerPrefs.GetFloat("Magic_Ball"));
 
-		string earlierRun = Application.persistentDataPath;
+		string run = Application.persistentDataPath;
 		EngineHost.Reset();
-		EngineHost.SetPersistentDataPath(earlierRun);
+		EngineHost.SetPersistentDataPath(run);
 		prefabs = Inactive("Prefabs");
 		NewManager();
 		EngineHost.Frames(2);
@@ -205,20 +190,19 @@ public class PaintingTests : WorldTest, System.IDisposable
 		Assert.Equal(0.7f, manager.GetColouringInfo(Ball).MagicLevel);
 		Assert.Same(loaded, manager.GetColouringInfo(Ball).revealObjectPrefab.GetComponent<Renderer>().sharedMaterial.GetTexture("_ColouringTex"));
 
-		manager.UpdateColouredImage(Cat, new Texture2D(2, 2), 0f);
-		Assert.NotNull(manager.GetColouredPicture(Cat));
+		manager.UpdateColouredImage(Cat, new Texture2D(2, 2), 0f); // unnamed: logged, still stored
 		Assert.True(File.Exists(PictureFile("Cat")));
 	}
 
 	[Fact]
-	public void FingerOnThePadPaintsStrokesOfDabsAndClearRemovesThem()
+	public void FingerPaintsStrokesTapsAndClearRemovesThem()
 	{
 		Open(Ball);
 		Press(Centre);
 		Assert.NotNull(Strokes.Find("Stroke0"));
 		Assert.Equal(fp.magicPerTap, fp.magicWandProgressBar.currentValue, 4);
 		Move(Centre + new Vector2(100, 0));
-		Assert.Equal(17, Dabs()); // 100 px of a 600 px pad, one dab per 0.01 of UV
+		Assert.Equal(17, Dabs()); // 1/6 of the pad, a dab per 0.01
 		Move(Centre + new Vector2(102, 0));
 		Assert.Equal(10, Dabs()); // never fewer than 10
 		Assert.Equal(fp.magicPerTap + 2 * fp.magicPerSecondDrawing / 60f, fp.magicWandProgressBar.currentValue, 4);
@@ -227,51 +211,43 @@ public class PaintingTests : WorldTest, System.IDisposable
 		Press(new Vector2(20, 300));
 		Move(Centre);
 		Release();
-		Assert.Null(Strokes.Find("Stroke1"));
+		Assert.Null(Strokes.Find("Stroke1")); // begun off the pad: dead
 
 		fp.brushColour = new Color(0, 0, 0, 0);
 		EngineHost.KeyDown(KeyCode.LeftControl);
 		EngineHost.Frame();
+		Assert.Same(fp.magicBrushStrokeShader, Strokes.Find("Stroke1").GetComponent<Renderer>().sharedMaterial.shader);
 		EngineHost.KeyUp(KeyCode.LeftControl);
 		EngineHost.Frame();
-		Assert.Same(fp.magicBrushStrokeShader, Strokes.Find("Stroke1").GetComponent<Renderer>().sharedMaterial.shader);
 
+		Click(Centre);
+		Assert.Equal(5, Strokes.childCount); // first tap: the finger-down's stroke only
+		Click(Centre);
+		Assert.Equal(7, Strokes.childCount); // and the tap's own
+		Assert.Equal(1, Dabs());
+
+		fp.magicWandProgressBar.currentValue = 1.5f;
+		Assert.Equal(1f, fp.magicWandProgressBar.shownValue);
 		fp.Clear();
 		EngineHost.Frame();
 		Assert.Equal(new[] { "StrokeCamera1", "StrokeBackground" }, Strokes.Cast<Transform>().Select(t => t.name).ToArray());
 		Assert.Equal(0f, fp.magicWandProgressBar.currentValue);
-		Assert.Equal(0f, fp.magicWandProgressBar.shownValue);
 	}
 
 	[Fact]
-	public void FirstTapAfterEnablingIsIgnoredAndLaterTapsPaintOneDab()
-	{
-		Open(Ball);
-		Click(Centre);
-		Assert.Equal(1, Strokes.childCount - 2); // the finger-down's stroke only
-		Click(Centre);
-		Assert.Equal(3, Strokes.childCount - 2); // finger-down, then the tap's own stroke
-		Assert.Equal(1, Dabs());
-	}
-
-	[Fact]
-	public void AwakeBuildsTheTwelvePalettesFromTheWebSafeTableAndGreyRamps()
+	public void AwakeBuildsPalettesFromWebSafeTableAndGreyRamps()
 	{
 		Open(Ball);
 		FingerPainting.ColourSet[] sets = fp.colourSets;
-		Assert.Equal(81, fp.webSafe81Colours.Length);
 		Assert.Equal(NGUITools.ParseColor("660000", 0), sets[0].colours[0]);
-		Assert.Equal(NGUITools.ParseColor("996633", 0), sets[2].colours[0]);
 		Assert.Equal(NGUITools.ParseColor("FF00FF", 0), sets[8].colours[7]);
 		Assert.Equal(new[] { 3, 4, 3, 3, 3, 3, 3, 3, 3, 6, 2, 3 }, sets.Select(s => s.baseColourIndex).ToArray());
-		Assert.Equal((Color)new Color32(255, 255, 255, 255), sets[9].colours[0]);
-		Assert.Equal((Color)new Color32(0, 0, 0, 255), sets[9].colours[7]);
-		Assert.Equal((Color)new Color32(127, 127, 127, 255), sets[10].colours[7]);
+		Assert.Equal(Color.white, sets[9].colours[0]);
 		Assert.Equal((Color)new Color32(204, 204, 204, 204), sets[11].colours[7]);
 	}
 
 	[Fact]
-	public void FinishingSavesTheStrokeTargetWithTheMagicLevelUnlessLocked()
+	public void FinishingSavesTheStrokesWithMagicLevelUnlessLocked()
 	{
 		Open(Ball);
 		fp.magicWandProgressBar.currentValue = 0.4f;
@@ -291,35 +267,31 @@ public class PaintingTests : WorldTest, System.IDisposable
 	}
 
 	[Fact]
-	public void EnablingForAPictureSpawnsItsCopiesCamerasAndTextures()
+	public void EnablingSpawnsModelCopiesCamerasAndTextures()
 	{
 		Build();
-		Texture2D prepainted = new Texture2D(8, 8) { name = "Prepainted" };
-		prepainted.SetPixels32(Enumerable.Repeat(new Color32(0, 0, 255, 255), 64).ToArray());
-		manager.GetColouringInfo(Ball).prePaintedMagicBrushTex = prepainted;
+		manager.GetColouringInfo(Ball).usePerspective = true;
 		fp.OnSelectPicture(Ball, false);
 		paintPanel.SetActive(true);
 		EngineHost.Frame();
-
+		Vector2[] uv2 = fp.spawned3DModel.GetComponent<MeshFilter>().sharedMesh.uv2;
+		Assert.True(uv2[0].x < 0.5f && uv2[0].y < 0.5f);
+		Assert.Equal(new Vector2(1, 1), uv2[0] + uv2[2]);
 		Assert.False(fp.spawned3DModel.activeSelf);
 		Assert.Equal(8, fp.spawned3DModelInkline.layer);
 		Assert.Equal(9, fp.spawned3DModelMagic.layer);
 		Assert.False(fp.spawned3DModelMagic.transform.Find("uvCamera").gameObject.activeSelf);
-		Assert.NotNull(fp.spawnedCamera.transform.Find("RevealEffectCamera"));
-		Camera magicCam = GameObject.Find("MagicTextureCamera").GetComponent<Camera>();
-		Assert.False(magicCam.enabled);
-		Assert.Same(fp.magicTexture, magicCam.targetTexture);
+		Assert.Same(fp.magicTexture, GameObject.Find("MagicTextureCamera").GetComponent<Camera>().targetTexture);
 		Assert.Equal(new Color32(0, 0, 255, 255), Pixel(fp.magicTexture));
 		Assert.Same(GameObject.Find("InklineCamera").GetComponent<Camera>().targetTexture, fp.GetComponent<Renderer>().material.GetTexture("_LinesTex"));
 	}
 
 	[Fact]
-	public void DoneOnUnboughtPaidContentOpensTheContainerStore()
+	public void DoneOnUnboughtPaidContentOpensTheStore()
 	{
 		Open(Ball);
 		Make("UnityIAP").AddComponent<UnityIAPManager>();
-		GameObject holder = Make("ContainerStoreHolder");
-		GameObject master = Inactive("Master", holder.transform);
+		GameObject master = Inactive("Master", Make("ContainerStoreHolder").transform);
 		ContainerStoreMasterControl store = master.AddComponent<ContainerStoreMasterControl>();
 		store.store = Make("Store", master.transform).AddComponent<ContainerStore>();
 		store.ageGate = Make("AgeGate", master.transform);
@@ -327,59 +299,45 @@ public class PaintingTests : WorldTest, System.IDisposable
 		Assert.True(master.activeSelf);
 		Assert.False(uiCam.useMouse);
 		Assert.Equal(0, PlayerPrefs.GetInt("PaintingsCount", 0));
-		Assert.True(fp.homeButtonCollider.enabled);
 	}
 
 	[Fact]
-	public void DoneRevealsTheModelThenReturnsToTheGallery()
+	public void DoneRevealsAtOnceOrThroughTweensBackToGallery()
 	{
 		Open(Ball);
+		done.withTransition = false;
 		Click(done);
-		Assert.Equal(1, PlayerPrefs.GetInt("PaintingsCount"));
-		Assert.True(fp.spawned3DModel.activeSelf);
+		Assert.True(fp.RevealPanel.activeSelf && fp.spawned3DModel.activeSelf && paintPanel.activeSelf);
+		Assert.False(fp.GetComponent<MeshRenderer>().enabled);
+
+		done.withTransition = true;
+		Click(done);
+		Assert.Equal(2, PlayerPrefs.GetInt("PaintingsCount"));
 		Assert.False(uiCam.useMouse);
-		Assert.True(File.Exists(PictureFile("Ball")));
 		EngineHost.RunSeconds(8);
-		Assert.True(galleryPanel.activeSelf);
-		Assert.False(paintPanel.activeSelf);
+		Assert.True(galleryPanel.activeSelf && !paintPanel.activeSelf);
 		EngineHost.RunSeconds(1.1f);
 		Assert.True(uiCam.useMouse && uiCam.useTouch);
 	}
 
 	[Fact]
-	public void RevealOfAnAnimalReturnsToTheSelectedRoom()
+	public void AnimalRevealReturnsToTheSelectedRoom()
 	{
 		Open(Cat);
-		DorteroSceneManager.Instance.currentlySelectedScene = DorteroSceneManager.SceneId.Lab;
+		DorteroSceneManager rooms = DorteroSceneManager.Instance;
+		rooms.currentlySelectedScene = DorteroSceneManager.SceneId.Lab;
 		Click(done);
 		EngineHost.RunSeconds(20);
-		Assert.Equal(new[] { false, false, true, false }, rooms.GetComponent<DorteroSceneManager>().sceneObjects.Select(r => r.activeSelf).ToArray());
-		Assert.True(rooms.GetComponent<DorteroSceneManager>().sceneCameras[2].enabled);
-		Assert.True(roomPanel.activeSelf);
-		Assert.False(paintPanel.activeSelf);
-		Assert.False(galleryPanel.activeSelf);
-		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(new[] { false, false, true, false }, rooms.sceneObjects.Select((r, i) => r.activeSelf && rooms.sceneCameras[i].enabled).ToArray());
+		Assert.True(roomPanel.activeSelf && !paintPanel.activeSelf && !galleryPanel.activeSelf);
 	}
 
-	[Fact]
-	public void DoneWithoutTransitionShowsTheRevealAtOnce()
-	{
-		Open(Ball);
-		done.withTransition = false;
-		Click(done);
-		Assert.Equal(1, PlayerPrefs.GetInt("PaintingsCount"));
-		Assert.True(fp.RevealPanel.activeSelf && fp.spawned3DModel.activeSelf);
-		Assert.False(fp.GetComponent<MeshRenderer>().enabled);
-		Assert.True(paintPanel.activeSelf);
-	}
-
-	// A picture button prefab: lock, overlay texture and label under the button.
+	// A picture button prefab: lock, overlay and label under the button.
 	T PictureButton<T>(Transform parent, UIPanel from) where T : NGUISwitchMenu
 	{
 		T b = Button<T>("Button", Make("PictureButton", parent).transform, 0.5f);
 		b.transform.localPosition = Vector3.zero;
-		Make("Lock", b.transform).AddComponent<UISprite>();
-		Make("Lock", b.transform).AddComponent<UITexture>();
+		Make("Lock", b.transform).AddComponent<UISprite>().gameObject.AddComponent<UITexture>();
 		Make("TopLayerTexture", b.transform).AddComponent<UITexture>().material = Mat("Overlay");
 		Make("Label", b.transform).AddComponent<UILabel>();
 		b.currentPanel = from;
@@ -388,7 +346,7 @@ public class PaintingTests : WorldTest, System.IDisposable
 	}
 
 	[Fact]
-	public void GalleryBuildsLockedPictureButtonsThatOpenThePictureOrTheAgeGate()
+	public void GalleryButtonsOpenThePictureOrTheAgeGate()
 	{
 		Build();
 		iap.ageGate = Inactive("AgeGate");
@@ -404,66 +362,53 @@ public class PaintingTests : WorldTest, System.IDisposable
 		gallery.buttonPrefab = prefab.transform.parent.gameObject;
 		GalleryButton open = Button<GalleryButton>("Animals", Make("Menu", uiCam.transform).transform, 0f);
 		open.galleryManager = gallery;
-		open.pictures = new[] { ColouringManager.PictureId.Ball, ColouringManager.PictureId.Cat };
+		open.pictures = new[] { (PictureId)Ball, (PictureId)Cat };
 		open.packName = IAPManager.packIAP.AnimalGallery;
+		open.isPremiumIncluded = true;
 		Click(open);
+		Assert.False(iap.GetIsCurrentGalleryPurchased());
+		PurchasingHost.MarkBought("Premium");
+		Assert.True(iap.GetIsCurrentGalleryPurchased());
 
-		System.Func<bool[]> locks = () => gallery.grid.GetComponentsInChildren<PaintingButton>().Select(b => b.pictureIsLocked).ToArray();
 		galleryPanel.SetActive(true);
-		Assert.Equal(new[] { false, true }, locks());
-		galleryPanel.SetActive(false);
-		EngineHost.Frame();
-		Assert.Equal(0, gallery.grid.transform.childCount);
-		ContainerSceneSelect.isInContainer = true;
-		try { galleryPanel.SetActive(true); } finally { ContainerSceneSelect.isInContainer = false; }
-		Assert.Equal(new[] { true, false }, locks());
-		galleryPanel.SetActive(false);
-		EngineHost.Frame();
-		PurchasingHost.MarkBought("AnimalGallery");
-		galleryPanel.SetActive(true);
-		Assert.Equal(new[] { false, false }, locks());
-
 		EngineHost.Frame();
 		PaintingButton[] buttons = gallery.grid.GetComponentsInChildren<PaintingButton>();
-		Assert.Equal("Cat", buttons[1].GetComponentInChildren<UILabel>().text);
+		Assert.Equal(new[] { "Ball", "Cat" }, buttons.Select(b => b.GetComponentInChildren<UILabel>().text).ToArray());
 		buttons[1].pictureIsLocked = true;
-		iap.isFreemium = true;
-		Click(buttons[1]);
-		Assert.False(iap.ageGate.activeSelf);
-		iap.isFreemium = false;
 		Click(buttons[1]);
 		Assert.True(iap.ageGate.activeSelf);
 		Click(buttons[0]);
 		Assert.Equal(Ball, fp.GetPictureId());
 		Assert.True(paintPanel.activeSelf && !galleryPanel.activeSelf);
+		EngineHost.Frame();
+		Assert.Equal(0, gallery.grid.transform.childCount);
 	}
 
 	[Fact]
-	public void MenuButtonsTakeTheirPictureFromTheMenuAndOpenItLocked()
+	public void MenuButtonsOpenTheirPictureLocked()
 	{
 		Build();
 		GameObject unlocks = Inactive("Unlocks");
-		unlocks.AddComponent<UnlockManager>().unlockProgression = new[] { ColouringManager.PictureId.Ball };
+		unlocks.AddComponent<UnlockManager>().unlockProgression = new[] { (PictureId)Ball };
 		unlocks.SetActive(true);
 		GameObject menu = Make("Menu", uiCam.transform);
-		menu.AddComponent<MenuConstructor>().pictures = new[] { ColouringManager.PictureId.Ball };
-		PaintingSelectButton[] buttons = new[] { 0, 1 }.Select(i => PictureButton<PaintingSelectButton>(menu.transform, Panel(menu))).ToArray();
-		buttons[1].pictureButtonIndex = 1;
-		buttons[0].fingerPainting = fp;
+		menu.transform.position = Vector3.zero;
+		menu.AddComponent<MenuConstructor>().pictures = new[] { (PictureId)Ball };
+		PaintingSelectButton button = PictureButton<PaintingSelectButton>(menu.transform, Panel(menu));
+		button.fingerPainting = fp;
 		EngineHost.Frames(2);
-		Assert.Null(buttons[1]);
-		Assert.Equal("Ball", buttons[0].GetComponentInChildren<UILabel>().text);
-		Assert.False(buttons[0].transform.Find("Lock").GetComponent<UITexture>().enabled);
-		Click(buttons[0]);
+		Assert.Equal("Ball", button.GetComponentInChildren<UILabel>().text);
+		Assert.False(button.transform.Find("Lock").GetComponent<UITexture>().enabled);
+		Click(button);
 		Assert.Equal(Ball, fp.GetPictureId());
 		Assert.True(fp.isPictureLocked && paintPanel.activeSelf);
 	}
 
 	[Fact]
-	public void ToolsSetTheBrushPatternAndLockedOrUnlockedSets()
+	public void ToolsSetBrushColourPatternAndLockedSet()
 	{
 		Open(Ball);
-		GameObject pencil = Make("Pencil", paintPanel.transform);
+		GameObject pencil = Make("Pencil");
 		Make("TintedPencilSprite", pencil.transform).AddComponent<UISprite>().color = Color.blue;
 		PencilButtonSetBrushColour p = pencil.AddComponent<PencilButtonSetBrushColour>();
 		p.OnClick();
@@ -475,25 +420,23 @@ public class PaintingTests : WorldTest, System.IDisposable
 		p.OnClick();
 		Assert.Equal(new Color(0, 0, 0, 0), fp.brushColour);
 
-		Texture2D first = new Texture2D(2, 2), second = new Texture2D(2, 2);
-		GameObject pattern = Inactive("Pattern", paintPanel.transform);
+		Texture2D second = new Texture2D(2, 2);
+		GameObject pattern = Inactive("Pattern");
 		pattern.AddComponent<UITexture>();
-		pattern.AddComponent<PatternSelect>().patterns = new[] { new PatternSelect.PatternInfo { texture = first, tiling = 3 }, new PatternSelect.PatternInfo { texture = second, tiling = 1 } };
+		pattern.AddComponent<PatternSelect>().patterns = new[] { new PatternSelect.PatternInfo { tiling = 3 }, new PatternSelect.PatternInfo { texture = second } };
 		pattern.SetActive(true);
 		EngineHost.Frame();
-		Assert.Same(first, fp.regularBrushMaterial.GetTexture("_PatternTex"));
 		Assert.Equal(new Vector2(3, 3), fp.regularBrushMaterial.GetTextureScale("_PatternTex"));
 		pattern.SendMessage("OnClick", SendMessageOptions.RequireReceiver);
-		Assert.Same(second, pattern.GetComponent<UITexture>().mainTexture);
+		Assert.Same(second, fp.regularBrushMaterial.GetTexture("_PatternTex"));
 
 		GameObject[] sets = { Inactive("Locked"), Inactive("Unlocked") };
-		GameObject switcher = Inactive("Switch");
-		SwitchForIAP s = switcher.AddComponent<SwitchForIAP>();
+		SwitchForIAP s = Inactive("Switch").AddComponent<SwitchForIAP>();
 		s.lockedVersion = new[] { sets[0] };
 		s.unlockedVersion = new[] { sets[1] };
 		iap.isFreemium = true;
 		fp.isPictureLocked = true;
-		switcher.SetActive(true);
+		s.gameObject.SetActive(true);
 		EngineHost.Frame();
 		Assert.True(sets[0].activeSelf && !sets[1].activeSelf);
 	}

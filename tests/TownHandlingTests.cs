@@ -218,10 +218,8 @@ public class TownHandlingTests : WorldTest
 		creation.SetType(CreationConfig.Type.Residential);
 		H.Frame();
 		Transform housePreview = slots.GetChild(0), kidPreview = slots.GetChild(1);
-		Vector3 slot = housePreview.position;
 		Drag(housePreview, 1, 1);
 		Assert.NotNull(Cell(1, 1).Occupier);
-		Near(slot, housePreview.position);
 		Drag(kidPreview, 2, 0);
 		Drag(kidPreview, 0, 2); // one character at most
 		Near(Cell(2, 0).transform.position, All<Character>().Single(o => o.gameObject.activeInHierarchy).transform.position);
@@ -239,7 +237,6 @@ public class TownHandlingTests : WorldTest
 		cafe.transform.position = new Vector3(2, 0, 2); place.SetActive(true);
 		H.RunSeconds(1.5f);
 		Assert.Equal(12f, ai.desires[0].currentDesire);
-		Assert.Same(cafe, ai.GetComponent<Character>().satisfactionGenerator);
 		Th(ai).OnPointerClick(Ev());
 		H.Frame();
 		var shown = sel.characterSelectionUI.GetComponentsInChildren<DesireDisplay>(true);

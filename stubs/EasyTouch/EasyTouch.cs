@@ -78,7 +78,7 @@ public class EasyTouch : MonoBehaviour
 	}
 
 	[System.Runtime.CompilerServices.ModuleInitializer]
-	internal static void Register() => EngineHost.Resetting += () => instance = null;
+	internal static void Register() => EngineHost.Resetting += () => { instance = null; On_DragStart = null; On_Drag = null; On_DragEnd = null; On_SimpleTap = null; };
 }
 
 public class Gesture

@@ -80,5 +80,9 @@ public class FingerGestures : MonoBehaviour
 	}
 
 	[System.Runtime.CompilerServices.ModuleInitializer]
-	internal static void Register() => EngineHost.Resetting += () => instance = null;
+	internal static void Register() => EngineHost.Resetting += () =>
+	{
+		instance = null; OnFingerDown = null; OnFingerMove = null; OnFingerUp = null; OnFingerTap = null;
+		OnTap = null; OnDragBegin = null; OnDragMove = null; OnDragEnd = null;
+	};
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		internal int hash;
 		public float length { get; internal set; }
-		public float normalizedTime { get; internal set; }
 		public bool IsName(string name) { return Animator.StringToHash(name) == hash; }
 	}
 
@@ -52,7 +51,6 @@ namespace UnityEngine
 		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
 
 		public void SetTrigger(string name) { triggers.Add(name); }
-		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public void SetBool(string name, bool value) { bools[name] = value; }
 		public bool GetBool(string name) { bool b; bools.TryGetValue(name, out b); return b; }
 		public void SetFloat(string name, float value) { floats[name] = value; }
@@ -60,11 +58,10 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			float len = Length(state);
-			return new AnimatorStateInfo { hash = state, length = len, normalizedTime = len > 0f ? stateTime / len : 0f };
+			return new AnimatorStateInfo { hash = state, length = Length(state) };
 		}
 
-		// Host-side: a trigger set and not yet reset (the stand-in has no transitions to consume it).
+		// Host-side: a trigger that was set (the stand-in has no transitions to consume it).
 		public bool IsTriggerSet(string name) { return triggers.Contains(name); }
 
 		// Host-side: the state ends after length seconds (scaled by speed) and the animator goes on to next.
@@ -90,7 +87,6 @@ namespace UnityEngine
 		string current;
 
 		public void CrossFade(string animation, float fadeLength) { current = animation; }
-		public void Play(string animation) { current = animation; }
 		public bool IsPlaying(string name) { return current == name; }
 	}
 }

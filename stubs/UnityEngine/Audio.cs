@@ -18,13 +18,11 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop;
 		float playedFor = -1f;
 
 		public bool isPlaying { get { return playedFor >= 0f; } }
 
 		public void Play() { playedFor = clip != null ? 0f : -1f; }
-		public void Stop() { playedFor = -1f; }
 
 		// A one-shot source at the position, removed when the clip ends.
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
@@ -45,7 +43,7 @@ namespace UnityEngine
 				return;
 			playedFor += Time.deltaTime;
 			if (playedFor >= clip.length)
-				playedFor = loop ? playedFor - clip.length : -1f;
+				playedFor = -1f;
 		}
 	}
 }

@@ -23,8 +23,8 @@ namespace UnityEngine
 		Shader replacementShader;
 		string replacementTag;
 
-		[System.Obsolete] public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
-		[System.Obsolete] public float far { get { return farClipPlane; } set { farClipPlane = value; } }
+		public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
+		public float far { get { return farClipPlane; } set { farClipPlane = value; } }
 
 		public static Camera main
 		{
@@ -53,7 +53,7 @@ namespace UnityEngine
 		float TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 		public int pixelWidth { get { return (int)(TargetWidth * rect.width); } }
 		public int pixelHeight { get { return (int)(TargetHeight * rect.height); } }
-		public float aspect { get { return pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; } }
+		float aspect { get { return pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; } }
 
 		// Half extents of the view at distance 1 (perspective) or of the whole view (orthographic).
 		Vector2 HalfExtents

@@ -69,6 +69,8 @@ namespace UnityEngine
 				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 		}
 
+		static bool Marked(Type t) { return t.IsDefined(typeof(SerializableAttribute), false); }
+
 		static bool IsEngineBase(Type t)
 		{
 			return t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)
@@ -97,8 +99,8 @@ namespace UnityEngine
 			if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsPointer) return false;
-			if (t.Assembly == standIns) return t.IsValueType || t.IsSerializable;
-			return t.IsSerializable && !(t.Namespace ?? "").StartsWith("System");
+			if (t.Assembly == standIns) return t.IsValueType || Marked(t);
+			return Marked(t) && !(t.Namespace ?? "").StartsWith("System");
 		}
 
 		static bool Copy(object v, Dictionary<object, object> map, bool all, out object result)
@@ -125,7 +127,7 @@ namespace UnityEngine
 			}
 			if (v is Delegate) return false;
 			if (all && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>)) { result = Activator.CreateInstance(t, v); return true; }
-			if (t.IsSerializable && !(t.Namespace ?? "").StartsWith("System"))
+			if (Marked(t) && !(t.Namespace ?? "").StartsWith("System"))
 			{
 				object n = New(t);
 				map[v] = n;

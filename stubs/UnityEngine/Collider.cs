@@ -9,7 +9,7 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+		internal Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		public abstract Bounds bounds { get; }
 
 		internal bool IsLive { get { return this != null && m_Enabled && gameObject.activeInHierarchy; } }

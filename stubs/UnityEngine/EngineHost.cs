@@ -21,6 +21,8 @@ namespace UnityEngine
 			Screen.Reset();
 			LayerMask.ResetNames();
 			Random.InitState(0);
+			string old = Application.persistentDataPath;
+			if (old.Length > 0 && Directory.Exists(old) && Directory.GetFileSystemEntries(old).Length == 0) Directory.Delete(old);
 			SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "unity-standin", Guid.NewGuid().ToString("N")));
 			Resetting?.Invoke();
 		}

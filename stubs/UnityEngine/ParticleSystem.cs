@@ -9,7 +9,7 @@ namespace UnityEngine
 		bool playing;
 
 		public bool isPlaying { get { return playing; } }
-		[System.Obsolete] public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
+		public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
 
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }

@@ -8,9 +8,8 @@ namespace UnityEngine
 {
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 1 << 2;
-		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+		const int DefaultRaycastLayers = ~(1 << 2); // all but Ignore Raycast
+		internal static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
 		// Pairs of colliders whose bounds overlapped at the last step.
 		static HashSet<Pair> contacts = new HashSet<Pair>();
@@ -126,16 +125,13 @@ namespace UnityEngine
 		public Vector2 textureCoord { get; internal set; }
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public class Collision
 	{
 		internal Collision(Collider other) { collider = other; }
-		public Collider collider { get; private set; }
+		internal Collider collider { get; private set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	[System.Flags]

@@ -35,6 +35,8 @@ namespace UnityEngine
 		// Nearest-neighbour copy of the whole of src onto the whole of this texture.
 		internal void CopyScaled(Texture src)
 		{
+			if (src.m_Width <= 0 || src.m_Height <= 0)
+				return;
 			Color32[] s = src.Pixels, d = Pixels;
 			for (int y = 0; y < m_Height; y++)
 				for (int x = 0; x < m_Width; x++)
@@ -124,9 +126,6 @@ namespace UnityEngine
 			m_Format = format;
 		}
 
-		public int depth { get { return m_Depth; } }
-		public RenderTextureFormat format { get { return m_Format; } }
-
 		public bool Create()
 		{
 			return Pixels != null;
@@ -179,7 +178,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			string path = url.StartsWith("file://") ? url.Substring(7) : null;
 			if (path == null)
 				error = "unsupported URL (the stand-in reads file:// only)";
@@ -189,10 +187,8 @@ namespace UnityEngine
 				bytes = File.ReadAllBytes(path);
 		}
 
-		public string url { get; private set; }
 		public string error { get; private set; }
-		public byte[] bytes { get; private set; }
-		public bool isDone { get { return true; } }
+		byte[] bytes;
 		internal override bool keepWaiting { get { return false; } }
 
 		// Like Unity, data that is not an image gives a small placeholder texture (here 8x8, plain).

@@ -39,14 +39,14 @@ namespace UnityEngine
 			result = null;
 			MethodInfo[] ms = Methods(c.GetType(), name);
 			if (ms.Length == 0) return false;
-			MethodInfo pick = null;
+			MethodInfo pick = null, none = null;
 			foreach (MethodInfo m in ms)
 			{
 				ParameterInfo[] ps = m.GetParameters();
 				if (ps.Length == 1 && arg != null && ps[0].ParameterType.IsInstanceOfType(arg)) { pick = m; break; }
-				if (ps.Length == 0 && (pick == null || arg == null)) pick = m;
+				if (ps.Length == 0 && none == null) none = m;
 			}
-			if (pick == null) pick = ms[0];
+			pick = pick ?? none ?? ms[0];
 			object[] args = pick.GetParameters().Length == 0 ? new object[0] : new[] { arg };
 			result = Invoke(pick, c, args);
 			return true;

@@ -1,0 +1,214 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+using static UnityEngine.EngineHost;
+
+public class ActivityTests : WorldTest
+{
+	const int Pic = 1000;
+	ActivityManager am;
+	Camera ui;
+	GameObject grid, stones;
+
+	static GameObject At(string name, float x, float y, float z, int layer = 0, Transform parent = null)
+	{
+		var go = Make(name, parent);
+		go.transform.position = new Vector3(x, y, z);
+		go.layer = layer;
+		return go;
+	}
+
+	static GameObject Off(GameObject go) { go.SetActive(false); return go; }
+
+	static T With<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
+
+	static GameObject Zone(float x, float z) { GameObject go = At("Zone", x, 0f, z); With<BoxCollider>(go).isTrigger = true; return go; }
+
+	static Material Mat() { return new Material(Shader.Find("Toon")); }
+
+	void Build(bool ocean, bool freemium = false)
+	{
+		ContainerSceneSelect.isInContainer = false;
+		Transform prefabs = Off(Make("Prefabs")).transform;
+		GameObject animal = Make("Animal", prefabs), body = Make("Body", animal.transform);
+		With<BoxCollider>(animal).center = Vector3.up * 0.5f;
+		With<CharacterProperties>(animal).scenery = ocean ? CharacterProperties.Scenery.Ocean : CharacterProperties.Scenery.Jungle;
+		With<Animator>(body);
+		With<MeshRenderer>(body).sharedMaterial = Mat();
+		At("HatPos", 0f, 1f, 0f, 0, body.transform);
+		var main = With<Camera>(At("Main", 0f, 2f, -6f));
+		main.tag = "MainCamera";
+		main.fieldOfView = 52f;
+		ui = With<UICamera>(At("UI", 100f, 0f, -10f)).GetComponent<Camera>();
+		ui.orthographic = true;
+		ui.cullingMask = 1 << 11;
+		With<EasyTouch>(Make("Input"));
+		With<MusicManager>(Make("Music")).tracks = new[] { new AudioClip("H"), new AudioClip("J"), new AudioClip("O") };
+		var iap = With<IAPManager>(Make("IAP"));
+		iap.isFreemium = freemium;
+		iap.fullAlpha = new Texture2D(1, 1);
+		var colouring = Make("Colouring");
+		var data = With<ColouringInfoData>(Make("Pic", colouring.transform));
+		data.data.pictureId = (ColouringManager.PictureId)Pic;
+		data.data.revealObjectPrefab = animal;
+		With<ColouringManager>(colouring);
+		With<FingerPainting>(Off(Make("Painting", Make("UI Root (2D)").transform))).pictureId = Pic;
+		var hint = Make("Hint");
+		With<UISprite>(hint).enabled = false;
+		With<TutorialPathPlayer>(hint).uiCam = ui.GetComponent<UICamera>();
+
+		GameObject food = Off(At("FoodPanel", 100f, -3f, 0f, 11));
+		food.transform.localScale = Vector3.one * 0.1f;
+		With<UIGrid>(grid = At("Grid", 100f, -3f, 0f, 11, food.transform)).cellWidth = 15f;
+		With<UIScrollView>(food);
+		var setup = With<FoodPanelSetup>(food);
+		With<UIDragScrollView>(setup.spacer = Make("Spacer", prefabs));
+		setup.foodObjects = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+			(With<MeshRenderer>(setup.foodObjects[i] = Make("Food", prefabs)).sharedMaterial = Mat()).SetTexture("_ColouringTex", new Texture2D(2, 2));
+		stones = Off(At("Stones", 100f, 2f, 0f, 11));
+		for (int i = 0; i < 3; i++)
+			With<SteppingStoneObject>(With<BoxCollider>(At("Stone", 98f + 2f * i, 2f, 0f, 11, stones.transform)).gameObject);
+
+		am = With<ActivityManager>(Off(Make("Activity")));
+		am.isJungle = !ocean;
+		am.isOcean = ocean;
+		am.track = ocean ? MusicManager.MusicTrack.Ocean : MusicManager.MusicTrack.Jungle;
+		am.mainCamera = main;
+		am.FoodPanel = food;
+		am.stonePanel = stones;
+		am.HatPanel = Off(Make("Hats"));
+		am.photo = Off(Make("Photo"));
+		am.photoPanel = Off(Make("PhotoPanel"));
+		am.sceneryParents = new[] { Off(Make("Jungle")), Off(Make("Ocean")) };
+		With<ParticleSystem>(am.spongeObject = Make("Sponge"));
+		am.scatPrefab = Make("Scat", prefabs);
+		With<StarsHit>(am.starsPrefab = Make("Stars", prefabs));
+		With<ParticleMod>(am.foodDebrisPrefab = Make("Debris", prefabs));
+		With<ParticleSystem>(am.foodDebrisPrefab);
+		am.riverAudio = With<AudioSource>(am.riverside = Zone(4f, 3f));
+		With<ParticleSystem>(Make("Splash", (am.mudPuddle = Zone(4f, 8f)).transform));
+		am.cleanZone = Zone(0f, 8f);
+		am.steppingStoneLocators = new[] { Zone(2f, 4f), Zone(2f, 5f), Zone(2f, 6f) };
+		am.cameraSnap = new AudioClip("Snap");
+		am.gameObject.SetActive(true);
+		Frame();
+		am.character.GetComponentInChildren<Animator>().SetStateLength("Eat", 1f, "Idle");
+	}
+
+	internal static void Drag(Vector2 from, Vector2 by)
+	{
+		MouseDown(from);
+		for (int i = 0; i <= 5; i++)
+		{
+			MouseMove(from + by * (i / 5f));
+			Frame();
+		}
+		MouseUp();
+		Frame();
+	}
+
+	void DragOnUI(Transform t, float up) { Drag(ui.WorldToScreenPoint(t.position), new Vector2(0f, up)); }
+
+	bool Is(string state) { return am.character.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
+
+	// In the free build items after the second lose colour unless bought.
+	void Feed(bool bought)
+	{
+		RunSeconds(1.2f);
+		for (int i = 0; i < 3; i++)
+			Assert.Equal(bought || i < 2, grid.transform.GetChild(i).GetComponentInChildren<Renderer>().material.GetTexture("_ColouringTex") != null);
+		var food = grid.transform.GetChild(0).GetChild(0);
+		DragOnUI(food, 40f);
+		Assert.Equal(Vector3.zero, food.localPosition);
+		DragOnUI(food, 120f);
+		RunSeconds(3f);
+		Assert.True(Is("Eat"));
+		RunSeconds(4.5f);
+		Assert.True(food == null);
+		Assert.Equal(4, am.GetComponentsInChildren<Transform>().Length);
+		for (int i = 0; i < 3; i++)
+			am.ScatDropped();
+		RunSeconds(6f);
+	}
+
+	void HatAndPhoto()
+	{
+		Assert.True(am.HatPanel.activeSelf);
+		am.HatPlaced();
+		Assert.True(Is("Show") && am.photoPanel.activeSelf);
+		am.TakePhoto();
+		Assert.True(am.photo.activeSelf && !am.photoPanel.activeSelf);
+		Assert.Same(am.cameraSnap, GameObject.Find("NGUI Sound").GetComponent<AudioSource>().clip);
+	}
+
+	[Fact]
+	public void JunglePlayThroughToPhotoAndLeaving()
+	{
+		PurchasingHost.MarkBought("HatFoodPackFree");
+		Build(false, true);
+		Assert.Equal(Vector3.one * 0.5f, am.baby.transform.localScale);
+		Assert.True(am.sceneryParents[0].activeSelf && !am.sceneryParents[1].activeSelf);
+		Assert.True(MusicManager.Instance.IsTrackPlaying(MusicManager.MusicTrack.Jungle));
+		RunSeconds(1.1f);
+		Assert.Equal(60f, am.mainCamera.fieldOfView);
+		Feed(true);
+		Assert.True(stones.activeSelf && am.riverAudio.volume > 0.5f);
+		for (int i = 0; i < 3; i++)
+			DragOnUI(stones.transform.GetChild(i), 60f);
+		RunSeconds(1f);
+		Assert.Equal(am.steppingStoneLocators[2].transform.position, stones.transform.GetChild(2).position);
+
+		RunSeconds(5f);
+		var babyMat = am.FindCharacterRenderer(am.baby).GetComponent<Renderer>().material;
+		Assert.Equal(1f, babyMat.GetFloat("_dirtAmount"));
+		RunSeconds(4f);
+		MouseDown(new Vector2(300f, 300f));
+		for (int i = 1; i < 90 && !am.HatPanel.activeSelf; i++)
+		{
+			MouseMove(new Vector2(300f + 3f * i, 300f - 3f * i));
+			Frame();
+		}
+		Assert.True(babyMat.GetFloat("_dirtAmount") < 0.2f);
+		HatAndPhoto();
+
+		var colours = TypedSingleton<ColouringManager>.Instance;
+		colours.SetColouredPicture(Pic, new Texture2D(4, 4));
+		var mother = am.character;
+		am.gameObject.SetActive(false);
+		Frame();
+		Assert.True(mother == null && am.baby == null);
+		Assert.True(MusicManager.Instance.IsTrackPlaying(MusicManager.MusicTrack.Home));
+		Object.Destroy(am.gameObject);
+		Frame();
+		Assert.Null(colours.GetColouredPicture(Pic));
+	}
+
+	[Fact]
+	public void OceanPlayThroughWithTapAndTutorialToPhoto()
+	{
+		Build(true, true);
+		Feed(false);
+
+		Vector2 onAnimal = am.mainCamera.WorldToScreenPoint(am.character.transform.position + Vector3.up * 0.5f);
+		Drag(onAnimal, Vector2.zero);
+		Drag(onAnimal, Vector2.zero);
+		Assert.True(Is("Hit"));
+		Assert.Single(am.GetHatPos().GetComponentsInChildren<StarsHit>());
+
+		var hint = TutorialPathPlayer.Instance.GetComponent<UISprite>();
+		RunSeconds(5f);
+		Vector3 at = hint.transform.position;
+		RunSeconds(1.5f);
+		Assert.True(hint.enabled && at != hint.transform.position);
+		am.AlgaeClear();
+		RunSeconds(1f);
+		Assert.False(hint.enabled);
+		am.OceanObstacleStart();
+		for (int i = 0; i < 3; i++)
+			am.OceanObstacleRemoved();
+		Assert.False(am.HatPanel.activeSelf);
+		RunSeconds(8f);
+		HatAndPhoto();
+	}
+}

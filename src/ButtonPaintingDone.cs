@@ -6,13 +6,8 @@ using UnityEngine;
 /// </summary>
 public class ButtonPaintingDone : NGUISwitchMenu
 {
-	public bool withTransition = true;
-
 	protected override void OnClick ()
 	{
-		if (withTransition)
-			TypedSingleton<FingerPainting>.Instance.OnClickMagic (this);
-		else
-			TypedSingleton<FingerPainting>.Instance.OnClickMagicNoTransition (this);
+		TypedSingleton<FingerPainting>.Instance.OnClickMagic (this);
 	}
 }

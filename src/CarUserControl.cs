@@ -23,14 +23,6 @@ public class CarUserControl : MonoBehaviour
 		Instance = this;
 	}
 
-	private void OnDestroy()
-	{
-		if (Instance == this)
-		{
-			Instance = null;
-		}
-	}
-
 	private void Update()
 	{
 		if (this.OverrideTarget == null)

@@ -6,7 +6,6 @@ using UnityEngine;
 public class CreationManager : MonoBehaviour {
 
 	public enum ObjectType {
-		Building,
 		Character,
 		Item,
 		Car

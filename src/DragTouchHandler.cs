@@ -27,13 +27,11 @@ public class DragTouchHandler : TouchHandler {
 	}
 
 	/// <summary>
-	/// Buildings and characters go through SelectionManager; items and cars open their own panels.
+	/// Buildings and characters go through SelectionManager; items open their own panel.
 	/// </summary>
 	protected override void SelectObject () {
 		if (GetComponent<Item>() != null) {
 			SelectionManager.instance.itemSelectionUI.Select(gameObject);
-		} else if (GetComponent<BasicCarController>() != null) {
-			SelectionManager.instance.vehicleSelectionUI.Select(gameObject);
 		} else {
 			SelectionManager.instance.SelectObject(gameObject);
 		}

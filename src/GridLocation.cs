@@ -23,11 +23,11 @@ public class GridLocation : MonoBehaviour {
 	GridTypeDataChoice groundChoice;
 
 	public string GetGridChoiceId () {
-		return groundChoice != null ? groundChoice.id : GridLocationConfig.instance.defaultGridChoiceId;
+		return groundChoice.id;
 	}
 
 	public Type GetGroundType () {
-		return groundChoice != null ? groundChoice.gridType : GridLocationConfig.instance.availableGridTypeChoices[GetGridChoiceId()].gridType;
+		return groundChoice.gridType;
 	}
 
 	/// <summary>

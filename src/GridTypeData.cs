@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 [System.Serializable]
 public class GridTypeData {
-	public string name;
 	public Sprite icon;
 	public GameObject particlePrefab;
 	public bool freeInDemo = true;

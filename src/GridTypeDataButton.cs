@@ -3,8 +3,10 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// A ground-painting button. A click makes it the painting controller's selected button.
+/// A ground-painting button. A click makes it the painting controller's selected button, unless a
+/// demo lock has made its Button not interactable.
 /// </summary>
+[RequireComponent(typeof(Button))]
 public class GridTypeDataButton : MonoBehaviour, IPointerClickHandler {
 
 	public Image icon;
@@ -53,6 +55,8 @@ public class GridTypeDataButton : MonoBehaviour, IPointerClickHandler {
 	}
 
 	public void OnPointerClick (PointerEventData eventData) {
-		GetComponentInParent<GroundPaintingUIController>().SelectButton(this);
+		if (GetComponent<Button>().interactable) {
+			GetComponentInParent<GroundPaintingUIController>().SelectButton(this);
+		}
 	}
 }

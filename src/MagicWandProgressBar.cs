@@ -14,12 +14,8 @@ public class MagicWandProgressBar : MonoBehaviour {
 			this.value = value;
 			if (fill != null) {
 				Vector3 s = fill.localScale;
-				fill.localScale = new Vector3 (shownValue, s.y, s.z);
+				fill.localScale = new Vector3 (Mathf.Clamp01 (value), s.y, s.z);
 			}
 		}
-	}
-
-	public float shownValue {
-		get { return Mathf.Clamp01 (value); }
 	}
 }

@@ -35,11 +35,6 @@ public class MusicManager : MonoBehaviour {
 		source.volume = volume;
 	}
 
-	void OnDestroy () {
-		if (instance == this)
-			instance = null;
-	}
-
 	public void PlayMusic (MusicTrack track)
 	{
 		currentTrack = track;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Knows which town object holds which paint index, and opens and closes the painting panel for
+/// Hands out paint indices clear of the loaded ones, and opens and closes the painting panel for
 /// the object being painted.
 /// </summary>
 public class PaintableManager : MonoBehaviour {
@@ -18,7 +18,6 @@ public class PaintableManager : MonoBehaviour {
 	public GameObject paintingPanel;
 	public TownFingerPainting fingerPainting;
 
-	Dictionary<int, GameObject> paintables = new Dictionary<int, GameObject>();
 	HashSet<int> registeredPictures = new HashSet<int>();
 	int nextIndex;
 	GameObject painting;
@@ -32,7 +31,6 @@ public class PaintableManager : MonoBehaviour {
 	}
 
 	public void RegisterLoadedPaintable (GameObject obj, int paintIndex) {
-		paintables[paintIndex] = obj;
 		nextIndex = Mathf.Max(nextIndex, paintIndex + 1);
 	}
 

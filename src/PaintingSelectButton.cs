@@ -32,14 +32,15 @@ public class PaintingSelectButton : NGUISwitchMenu {
 		{
 			Debug.Log("Menu length: " + constructor.pictures.Length);
 
-			// A button whose index is past the end of the list removes its parent and returns
-			// before any setup.
+			// A button whose index is past the end of the list removes its parent and stops
+			// before any setup, so its Update never runs unset.
 			if(pictureButtonIndex < constructor.pictures.Length)
 			{
 				Debug.Log("setting picture button " + pictureButtonIndex + constructor.pictures[pictureButtonIndex]);
 				pictureId = (int)constructor.pictures[pictureButtonIndex];
 			}else{
 				Destroy(transform.parent.gameObject);
+				enabled = false;
 				return;
 			}
 		}

@@ -45,7 +45,8 @@ public class PreviewObject : MonoBehaviour, ITouchable {
 				return;
 			}
 		}
-		if (!CreationManager.instance.AttemptAddType(GetObjectType())) {
+		// Buildings are not counted: loading a level counts only characters, items and cars.
+		if (building == null && !CreationManager.instance.AttemptAddType(GetObjectType())) {
 			return;
 		}
 		Spawn(cells);
@@ -68,10 +69,8 @@ public class PreviewObject : MonoBehaviour, ITouchable {
 			return CreationManager.ObjectType.Character;
 		} else if (prefabToSpawn.GetComponent<Item>() != null) {
 			return CreationManager.ObjectType.Item;
-		} else if (prefabToSpawn.GetComponent<BasicCarController>() != null) {
-			return CreationManager.ObjectType.Car;
 		}
-		return CreationManager.ObjectType.Building;
+		return CreationManager.ObjectType.Car;
 	}
 
 	void Spawn (GridLocation[] cells) {

@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 public class TownFingerPainting : FingerPainting {
 
-	public Material inklineMaterial;
-
 	/// <summary>
 	/// Puts a colouring on every renderer of a town object, over its original main texture.
 	/// </summary>
@@ -15,15 +13,6 @@ public class TownFingerPainting : FingerPainting {
 		foreach (Renderer renderer in target.GetComponentsInChildren<Renderer>()) {
 			renderer.material.mainTexture = originalMainTexture;
 			renderer.material.SetTexture("_ColouringTex", colouring);
-		}
-	}
-
-	protected override void AssignInklineMaterial (ColouringManager.ColouringInfo colouringInfo) {
-		if (inklineMaterial == null) {
-			return;
-		}
-		foreach (Renderer renderer in spawned3DModelInkline.GetComponentsInChildren<Renderer>()) {
-			renderer.material = inklineMaterial;
 		}
 	}
 

@@ -26,7 +26,7 @@ public class ActivityTests : WorldTest
 
 	static Material Mat() { return new Material(Shader.Find("Toon")); }
 
-	void Build(bool ocean, bool freemium = false)
+	void Build(bool ocean)
 	{
 		ContainerSceneSelect.isInContainer = false;
 		Transform prefabs = Off(Make("Prefabs")).transform;
@@ -45,7 +45,7 @@ public class ActivityTests : WorldTest
 		With<EasyTouch>(Make("Input"));
 		With<MusicManager>(Make("Music")).tracks = new[] { new AudioClip("H"), new AudioClip("J"), new AudioClip("O") };
 		var iap = With<IAPManager>(Make("IAP"));
-		iap.isFreemium = freemium;
+		iap.isFreemium = true;
 		iap.fullAlpha = new Texture2D(1, 1);
 		var colouring = Make("Colouring");
 		var data = With<ColouringInfoData>(Make("Pic", colouring.transform));
@@ -112,10 +112,24 @@ public class ActivityTests : WorldTest
 
 	bool Is(string state) { return am.character.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
 
-	// In the free build items after the second lose colour unless bought.
+	static void Near(Vector3 e, Vector3 a, float d) { Assert.InRange((e - a).magnitude, 0f, d); }
+
+	// Job 1 (each step is a helper named for its job, so a failure points at it).
+	void Intro()
+	{
+		int k = am.isOcean ? 1 : 0;
+		Assert.True(am.character.name == "Animal(Clone)" && am.baby.name == "Animal(Clone)");
+		Assert.Equal(Vector3.one * 0.5f, am.baby.transform.localScale);
+		Assert.True(am.sceneryParents[k].activeSelf && !am.sceneryParents[1 - k].activeSelf);
+		Assert.True(MusicManager.Instance.IsTrackPlaying(am.track));
+		Assert.False(am.FoodPanel.activeSelf);
+		RunSeconds(1.1f);
+		Assert.True(am.mainCamera.fieldOfView == 60f && am.FoodPanel.activeSelf);
+	}
+
+	// Job 2. In the free build items after the second lose colour unless bought.
 	void Feed(bool bought)
 	{
-		RunSeconds(1.2f);
 		for (int i = 0; i < 3; i++)
 			Assert.Equal(bought || i < 2, grid.transform.GetChild(i).GetComponentInChildren<Renderer>().material.GetTexture("_ColouringTex") != null);
 		var food = grid.transform.GetChild(0).GetChild(0);
@@ -127,39 +141,33 @@ public class ActivityTests : WorldTest
 		RunSeconds(4.5f);
 		Assert.True(food == null);
 		Assert.Equal(4, am.GetComponentsInChildren<Transform>().Length);
+	}
+
+	void DroppingsCleared()
+	{
 		for (int i = 0; i < 3; i++)
 			am.ScatDropped();
 		RunSeconds(6f);
 	}
 
-	void HatAndPhoto()
+	// Job 3: the baby crosses on the stones and its arrival sends the mother on to the mud.
+	void River()
 	{
-		Assert.True(am.HatPanel.activeSelf);
-		am.HatPlaced();
-		Assert.True(Is("Show") && am.photoPanel.activeSelf);
-		am.TakePhoto();
-		Assert.True(am.photo.activeSelf && !am.photoPanel.activeSelf);
-		Assert.Same(am.cameraSnap, GameObject.Find("NGUI Sound").GetComponent<AudioSource>().clip);
-	}
-
-	[Fact]
-	public void JunglePlayThroughToPhotoAndLeaving()
-	{
-		PurchasingHost.MarkBought("HatFoodPackFree");
-		Build(false, true);
-		Assert.Equal(Vector3.one * 0.5f, am.baby.transform.localScale);
-		Assert.True(am.sceneryParents[0].activeSelf && !am.sceneryParents[1].activeSelf);
-		Assert.True(MusicManager.Instance.IsTrackPlaying(MusicManager.MusicTrack.Jungle));
-		RunSeconds(1.1f);
-		Assert.Equal(60f, am.mainCamera.fieldOfView);
-		Feed(true);
+		DroppingsCleared();
 		Assert.True(stones.activeSelf && am.riverAudio.volume > 0.5f);
 		for (int i = 0; i < 3; i++)
 			DragOnUI(stones.transform.GetChild(i), 60f);
 		RunSeconds(1f);
-		Assert.Equal(am.steppingStoneLocators[2].transform.position, stones.transform.GetChild(2).position);
-
+		for (int i = 0; i < 3; i++)
+			Assert.Equal(am.steppingStoneLocators[i].transform.position, stones.transform.GetChild(i).position);
 		RunSeconds(5f);
+		Near(am.riverside.transform.position, am.baby.transform.position, 1.01f);
+		Near(am.mudPuddle.transform.position, am.character.transform.position, 0.01f);
+	}
+
+	// Job 4, jungle.
+	void MudAndBath()
+	{
 		var babyMat = am.FindCharacterRenderer(am.baby).GetComponent<Renderer>().material;
 		Assert.Equal(1f, babyMat.GetFloat("_dirtAmount"));
 		RunSeconds(4f);
@@ -169,46 +177,97 @@ public class ActivityTests : WorldTest
 			MouseMove(new Vector2(300f + 3f * i, 300f - 3f * i));
 			Frame();
 		}
-		Assert.True(babyMat.GetFloat("_dirtAmount") < 0.2f);
-		HatAndPhoto();
-
-		var colours = TypedSingleton<ColouringManager>.Instance;
-		colours.SetColouredPicture(Pic, new Texture2D(4, 4));
-		var mother = am.character;
-		am.gameObject.SetActive(false);
-		Frame();
-		Assert.True(mother == null && am.baby == null);
-		Assert.True(MusicManager.Instance.IsTrackPlaying(MusicManager.MusicTrack.Home));
-		Object.Destroy(am.gameObject);
-		Frame();
-		Assert.Null(colours.GetColouredPicture(Pic));
+		Assert.True(babyMat.GetFloat("_dirtAmount") < 0.2f && am.HatPanel.activeSelf);
 	}
 
-	[Fact]
-	public void OceanPlayThroughWithTapAndTutorialToPhoto()
+	// Job 4, ocean: stopped at the mud, it heads for the clean zone once the algae is cleared.
+	void Ocean()
 	{
-		Build(true, true);
-		Feed(false);
-
-		Vector2 onAnimal = am.mainCamera.WorldToScreenPoint(am.character.transform.position + Vector3.up * 0.5f);
-		Drag(onAnimal, Vector2.zero);
-		Drag(onAnimal, Vector2.zero);
-		Assert.True(Is("Hit"));
-		Assert.Single(am.GetHatPos().GetComponentsInChildren<StarsHit>());
-
-		var hint = TutorialPathPlayer.Instance.GetComponent<UISprite>();
-		RunSeconds(5f);
-		Vector3 at = hint.transform.position;
-		RunSeconds(1.5f);
-		Assert.True(hint.enabled && at != hint.transform.position);
+		DroppingsCleared();
+		Near(am.mudPuddle.transform.position, am.character.transform.position, 1.5f);
+		Assert.True(Is("Idle"));
+		Vector3 at = am.character.transform.position;
 		am.AlgaeClear();
 		RunSeconds(1f);
-		Assert.False(hint.enabled);
+		Near(at + (am.cleanZone.transform.position - at) / 8f, am.character.transform.position, 0.02f); // 1 s of an 8 s walk
 		am.OceanObstacleStart();
 		for (int i = 0; i < 3; i++)
 			am.OceanObstacleRemoved();
 		Assert.False(am.HatPanel.activeSelf);
 		RunSeconds(8f);
+		Assert.True(am.HatPanel.activeSelf);
+	}
+
+	// Job 5.
+	void HatAndPhoto()
+	{
+		am.HatPlaced();
+		Assert.True(Is("Show") && am.photoPanel.activeSelf);
+		am.TakePhoto();
+		Assert.True(am.photo.activeSelf && !am.photoPanel.activeSelf);
+		Assert.Same(am.cameraSnap, GameObject.Find("NGUI Sound").GetComponent<AudioSource>().clip);
+	}
+
+	[Fact]
+	public void JunglePlayThroughReachesPhoto()
+	{
+		PurchasingHost.MarkBought("HatFoodPackFree");
+		Build(false);
+		Intro();
+		Feed(true);
+		River();
+		MudAndBath();
 		HatAndPhoto();
+	}
+
+	[Fact]
+	public void OceanPlayThroughReachesPhoto()
+	{
+		Build(true);
+		Intro();
+		Feed(false);
+		Ocean();
+		HatAndPhoto();
+	}
+
+	// Job 6: a second tap during Hit adds no stars; the food prompt runs once (0.4 units a second).
+	[Fact]
+	public void TapShowsStarsAndTutorialPlaysOnceUntilProgress()
+	{
+		Build(false);
+		RunSeconds(1.1f);
+		for (int i = 0; i < 2; i++)
+			Drag(am.mainCamera.WorldToScreenPoint(am.character.transform.position + Vector3.up * 0.5f), Vector2.zero);
+		Assert.True(Is("Hit"));
+		Assert.Single(am.GetHatPos().GetComponentsInChildren<StarsHit>());
+
+		var hint = TutorialPathPlayer.Instance.GetComponent<UISprite>();
+		RunSeconds(4.5f);
+		Assert.False(hint.enabled);
+		RunSeconds(1.7f);
+		float x = hint.transform.position.x;
+		RunSeconds(0.5f);
+		Assert.True(hint.enabled);
+		Assert.Equal(-0.2, hint.transform.position.x - x, 2);
+		DragOnUI(grid.transform.GetChild(0).GetChild(0), 120f);
+		RunSeconds(1.1f);
+		Assert.False(hint.enabled);
+	}
+
+	// Job 7.
+	[Fact]
+	public void LeavingRemovesAnimalsPlaysHomeAndClearsColouring()
+	{
+		Build(false);
+		var colours = TypedSingleton<ColouringManager>.Instance;
+		colours.SetColouredPicture(Pic, new Texture2D(4, 4));
+		GameObject mother = am.character, baby = am.baby;
+		am.gameObject.SetActive(false);
+		Frame();
+		Assert.True(mother == null && baby == null);
+		Assert.True(MusicManager.Instance.IsTrackPlaying(MusicManager.MusicTrack.Home));
+		Object.Destroy(am.gameObject);
+		Frame();
+		Assert.Null(colours.GetColouredPicture(Pic));
 	}
 }

@@ -60,12 +60,18 @@ public class EngineCoreTests : WorldTest
 		Assert.Equal(new[] { "a.OnDisable", "a.OnEnable", "b.Awake", "b.OnEnable" }, LifeRecorder.log);
 
 		LifeRecorder.log.Clear();
+		GameObject later = Make("later");
+		Object.Destroy(later, 0.5f);
 		Object.Destroy(go);
 		Assert.True(go != null);
 		EngineHost.Frame();
 		Assert.True(go == null && r == null && !r);
 		Assert.Equal(new[] { "b.Start", "a.Update", "b.Update", "a.OnDisable", "b.OnDisable", "a.OnDestroy", "b.OnDestroy" }, LifeRecorder.log);
 		Assert.Null(GameObject.Find("a"));
+		EngineHost.RunSeconds(0.45f);
+		Assert.True(later != null);
+		EngineHost.RunSeconds(0.05f);
+		Assert.True(later == null);
 	}
 
 	[Fact]
@@ -84,6 +90,8 @@ public class EngineCoreTests : WorldTest
 		r.StartCoroutine(r.Waits(0f));
 		r.gameObject.SetActive(false);
 		r.gameObject.SetActive(true);
+		r.StartCoroutine("Waits", 0f);
+		r.StopCoroutine("Waits");
 		EngineHost.Frames(3);
 		Assert.DoesNotContain("seconds", LifeRecorder.log);
 		Assert.Null(r.StartCoroutine("NoSuchRoutine"));

@@ -337,7 +337,9 @@ public class EnginePhysicsTests : WorldTest
 		RaycastHit hit;
 		Assert.True(Physics.Raycast(ray, out hit, 100f));
 		Assert.Equal("Layer8", hit.transform.name);
-		Assert.True(Physics.Raycast(ray, out hit, 100f, ~(1 << 8)));
+		Assert.Equal(-1, LayerMask.NameToLayer("Paint"));
+		NameLayer(8, "Paint");
+		Assert.True(Physics.Raycast(ray, out hit, 100f, ~(1 << LayerMask.NameToLayer("Paint"))));
 		Assert.Equal(("Far", V(0, 0, 7.5f), V(0, 0, -1)), (hit.collider.name, hit.point, hit.normal));
 		Assert.False(Physics.Raycast(ray, out hit, 7f, ~(1 << 8)));
 	}

@@ -61,6 +61,7 @@ public class HorseTests : WorldTest
 		Frames(2);
 		var horse = field.horse;
 		Assert.Equal("Cart(Clone)", horse.name);
+		Assert.Equal(spawner.transform.position, horse.transform.position);
 
 		// The target goes where the ray meets the ground.
 		Choose(field, "TargetToggle");
@@ -91,6 +92,9 @@ public class HorseTests : WorldTest
 		RunSeconds(0.3f);
 		Near(holders[1].transform.position, cam.transform.position, 0.001f);
 		Near((horse.transform.position + Vector3.up - cam.transform.position).normalized, cam.transform.forward, 0.001f);
+		ActivityTests.Drag(new Vector2(500f, 100f), new Vector2(-400f, 0f));
+		RunSeconds(0.5f);
+		Near(holders[0].transform.position, cam.transform.position, 0.001f);
 	}
 
 	[Fact]

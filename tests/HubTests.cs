@@ -67,6 +67,7 @@ public class HubTests : WorldTest, IDisposable
 		ContainerSceneSelect hub = Hub(("3_Town", P.pmTown, false), ("1_Cat", P.pmCatPremium, false), ("2_Horse", P.pmHorse, true));
 		EngineHost.Frame();
 		Assert.Equal(new[] { "2_Town", "0_Cat", "2_Horse" }, hub.buttons.Select(b => b.name));
+		Assert.Equal(new[] { 4f, 0f, 2f }, hub.buttons.Select(b => b.transform.localPosition.x));   // the grid, in name order
 		Transform horseLock = hub.buttons[2].transform.GetChild(0);
 		Assert.True(On(horseLock) && !On(hub.buttons[0].transform.GetChild(0)));
 		PurchasingHost.MarkBought(Weekly);

@@ -111,6 +111,7 @@ public class PaintingTests : WorldTest
 		fp.dynamicPointLight = Make("PointLight").AddComponent<Light>();
 		fp.homeButtonCollider = Make("Home", paintPanel.transform).AddComponent<BoxCollider>();
 		fp.magicWandProgressBar = Make("Bar").AddComponent<MagicWandProgressBar>();
+		fp.magicWandProgressBar.fill = Make("Fill").transform;
 		fp.revealLight = Make("RevealLight", prefabs.transform);
 		fp.UnlitMagicMaterial = Mat("UnlitMagic");
 		fp.magnifierCheckbox = Make("Magnifier").AddComponent<UIToggle>();
@@ -190,7 +191,12 @@ public class PaintingTests : WorldTest
 		Assert.Equal(0.7f, manager.GetColouringInfo(Ball).MagicLevel);
 		Assert.Same(loaded, manager.GetColouringInfo(Ball).revealObjectPrefab.GetComponent<Renderer>().sharedMaterial.GetTexture("_ColouringTex"));
 
+		StringWriter log = new StringWriter();
+		TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
 		manager.UpdateColouredImage(Cat, new Texture2D(2, 2), 0f); // unnamed: logged, still stored
+		System.Console.SetOut(console);
+		Assert.Contains("Must have a name", log.ToString());
 		Assert.True(File.Exists(PictureFile("Cat")));
 	}
 
@@ -227,7 +233,7 @@ public class PaintingTests : WorldTest
 		Assert.Equal(1, Dabs());
 
 		fp.magicWandProgressBar.currentValue = 1.5f;
-		Assert.Equal(1f, fp.magicWandProgressBar.shownValue);
+		Assert.Equal(1f, fp.magicWandProgressBar.fill.localScale.x); // shown clamped
 		fp.Clear();
 		EngineHost.Frame();
 		Assert.Equal(new[] { "StrokeCamera1", "StrokeBackground" }, Strokes.Cast<Transform>().Select(t => t.name).ToArray());
@@ -305,12 +311,10 @@ public class PaintingTests : WorldTest
 	public void DoneRevealsAtOnceOrThroughTweensBackToGallery()
 	{
 		Open(Ball);
-		done.withTransition = false;
-		Click(done);
+		fp.OnClickMagicNoTransition(done);
 		Assert.True(fp.RevealPanel.activeSelf && fp.spawned3DModel.activeSelf && paintPanel.activeSelf);
 		Assert.False(fp.GetComponent<MeshRenderer>().enabled);
 
-		done.withTransition = true;
 		Click(done);
 		Assert.Equal(2, PlayerPrefs.GetInt("PaintingsCount"));
 		Assert.False(uiCam.useMouse);
@@ -366,17 +370,26 @@ public class PaintingTests : WorldTest
 		open.packName = IAPManager.packIAP.AnimalGallery;
 		open.isPremiumIncluded = true;
 		Click(open);
-		Assert.False(iap.GetIsCurrentGalleryPurchased());
-		PurchasingHost.MarkBought("Premium");
-		Assert.True(iap.GetIsCurrentGalleryPurchased());
-
-		galleryPanel.SetActive(true);
-		EngineHost.Frame();
-		PaintingButton[] buttons = gallery.grid.GetComponentsInChildren<PaintingButton>();
+		PaintingButton[] buttons = null;
+		bool[] Reopen()
+		{
+			galleryPanel.SetActive(false);
+			EngineHost.Frame();
+			galleryPanel.SetActive(true);
+			EngineHost.Frame();
+			buttons = gallery.grid.GetComponentsInChildren<PaintingButton>();
+			return buttons.Select(b => b.transform.Find("Lock").GetComponent<UISprite>().enabled).ToArray();
+		}
+		Assert.Equal(new[] { false, true }, Reopen()); // unbought: only the first is open
 		Assert.Equal(new[] { "Ball", "Cat" }, buttons.Select(b => b.GetComponentInChildren<UILabel>().text).ToArray());
-		buttons[1].pictureIsLocked = true;
 		Click(buttons[1]);
 		Assert.True(iap.ageGate.activeSelf);
+		Assert.False(paintPanel.activeSelf);
+		iap.usesCredits = true;
+		Assert.Equal(new[] { false, false }, Reopen());
+		iap.usesCredits = false;
+		PurchasingHost.MarkBought("Premium"); // in this gallery through isPremiumIncluded
+		Assert.Equal(new[] { false, false }, Reopen());
 		Click(buttons[0]);
 		Assert.Equal(Ball, fp.GetPictureId());
 		Assert.True(paintPanel.activeSelf && !galleryPanel.activeSelf);
@@ -396,7 +409,9 @@ public class PaintingTests : WorldTest
 		menu.AddComponent<MenuConstructor>().pictures = new[] { (PictureId)Ball };
 		PaintingSelectButton button = PictureButton<PaintingSelectButton>(menu.transform, Panel(menu));
 		button.fingerPainting = fp;
+		PictureButton<PaintingSelectButton>(menu.transform, button.currentPanel).pictureButtonIndex = 1;
 		EngineHost.Frames(2);
+		Assert.Equal(1, menu.transform.childCount); // the surplus button removed itself
 		Assert.Equal("Ball", button.GetComponentInChildren<UILabel>().text);
 		Assert.False(button.transform.Find("Lock").GetComponent<UITexture>().enabled);
 		Click(button);
@@ -413,14 +428,36 @@ public class PaintingTests : WorldTest
 		PencilButtonSetBrushColour p = pencil.AddComponent<PencilButtonSetBrushColour>();
 		p.OnClick();
 		Assert.Equal(Color.blue, fp.brushColour);
+		GameObject particles = Make("Particles");
+		particles.AddComponent<ParticleSystem>();
+		particles.AddComponent<MeshRenderer>().sharedMaterial = Mat("Particle");
+		particles.AddComponent<ParticlePaintSystem>().colours = new[] { Color.magenta };
+		fp.paintingParticles = particles;
+		GameObject particleButton = Inactive("ParticleButton");
+		UITexture shown = particleButton.AddComponent<UITexture>();
+		Texture2D second = new Texture2D(2, 2);
+		particleButton.AddComponent<ParticlePaintingButton>().particleTex = second;
+		particleButton.SetActive(true);
+		Assert.Equal(Color.blue, shown.color);
+		particleButton.SendMessage("OnClick", SendMessageOptions.RequireReceiver);
+		Assert.Same(second, particles.GetComponent<Renderer>().sharedMaterial.mainTexture);
 		pencil.AddComponent<UIToggle>().value = true;
 		p.onChange();
 		Assert.Equal(-20f, pencil.transform.localPosition.x);
 		p.isMagic = true;
 		p.OnClick();
 		Assert.Equal(new Color(0, 0, 0, 0), fp.brushColour);
+		particleButton.SetActive(false);
+		particleButton.SetActive(true);
+		Assert.Equal(Color.magenta, shown.color); // magic: a colour of the particles
 
-		Texture2D second = new Texture2D(2, 2);
+		fp.OnDrawingComplete(); // the reveal model's material takes the painting
+		GameObject catGirl = Make("CatGirlTexture");
+		catGirl.AddComponent<UITexture>().material = Mat("Unlit");
+		catGirl.AddComponent<SetButtonColouringTexture>().materialToStealFrom = manager.GetColouringInfo(Ball).revealObjectPrefab.GetComponent<Renderer>().sharedMaterial;
+		EngineHost.Frame();
+		Assert.Same(manager.GetColouredPicture(Ball), catGirl.GetComponent<UITexture>().material.GetTexture("_MainTex"));
+
 		GameObject pattern = Inactive("Pattern");
 		pattern.AddComponent<UITexture>();
 		pattern.AddComponent<PatternSelect>().patterns = new[] { new PatternSelect.PatternInfo { tiling = 3 }, new PatternSelect.PatternInfo { texture = second } };

@@ -142,6 +142,7 @@ public class SimpleBehaviourTests : WorldTest
 		EngineHost.Frame();
 		EngineHost.Reset();
 		EngineHost.SetPersistentDataPath(path);
+		Assert.Equal(1, PlayerPrefs.GetInt("introMoviePlayed", 0));
 		Scene<PlayIntroMovieOnce>("intro");
 		EngineHost.Frame();
 		Assert.Equal(1, PlayerPrefs.GetInt("introMoviePlayed", 0));

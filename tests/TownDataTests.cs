@@ -138,7 +138,7 @@ public class TownDataTests : WorldTest
 		Vector3 kid = Find<Character>().transform.position, ball = Find<Item>().transform.position;
 		string Ground() => string.Concat(All<GridLocation>().OrderBy(c => c.name).Select(c => c.GetGridChoiceId()));
 		string ground = Ground();
-		LevelDataManager.instance.SaveCurrentLevel();
+		Make("Back").AddComponent<ChangeSceneButton>().OnPointerClick(null);
 		Assert.True(File.Exists(LevelDataHolder.instance.GetSaveLocation()) && File.Exists(LevelDataHolder.instance.GetSaveOverviewLocation()));
 
 		EndScene();
@@ -153,6 +153,7 @@ public class TownDataTests : WorldTest
 		Assert.Equal(kid, Find<Character>().transform.position);
 		Assert.Equal(ball, Find<Item>().transform.position);
 		Assert.Equal((120f, 2.2f), (points.points, points.level));
+		Assert.All(CreationManager.instance.limits, l => Assert.Equal(1, l.current));
 	}
 
 	[Fact]
@@ -317,6 +318,5 @@ public class TownDataTests : WorldTest
 		CreationManager creation = CreationManager.instance;
 		Assert.True(creation.AttemptAddType(CreationManager.ObjectType.Car));
 		Assert.False(creation.AttemptAddType(CreationManager.ObjectType.Car));
-		Assert.True(creation.AttemptAddType(CreationManager.ObjectType.Building));
 	}
 }

@@ -280,6 +280,9 @@ public class TownHandlingTests : WorldTest
 			Assert.True(slots.GetChild(0).GetComponent<Collider>().enabled && !kidPreview.GetComponent<Collider>().enabled);
 			var grounds = All<GridTypeDataButton>().OrderBy(g => g.name).Select(g => g.GetComponent<Button>()).ToArray();
 			Assert.True(grounds[0].interactable && !grounds[1].interactable);
+			GroundPaintingUIController painter = All<GroundPaintingUIController>().Single();
+			grounds[1].GetComponent<GridTypeDataButton>().OnPointerClick(Ev());
+			Assert.Same(grounds[0].GetComponent<GridTypeDataButton>(), painter.selectedButton);
 
 			var kidLock = locks.Single(l => l.transform.parent == null);
 			kidLock.OnDrag(Ev(10));
@@ -290,6 +293,8 @@ public class TownHandlingTests : WorldTest
 			DemoManager.instance.DemoUnlocked();
 			H.Frame();
 			Assert.True(kidPreview.GetComponent<Collider>().enabled && grounds[1].interactable);
+			grounds[1].GetComponent<GridTypeDataButton>().OnPointerClick(Ev());
+			Assert.Same(grounds[1].GetComponent<GridTypeDataButton>(), painter.selectedButton);
 			Assert.Empty(All<UnlockDemoButton>());
 		} finally {
 			ContainerSceneSelect.isInContainer = false;

@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UICamera (global namespace): each frame it turns a press and a release of the mouse's left
 // button (while useMouse) or of a touch (while useTouch) into OnPress(true), OnPress(false) and OnClick sent to the
-// object whose collider was hit by a ray through the Camera on this object, on the layers of eventReceiverMask.
+// object whose collider was hit by a ray through the Camera on this object, on the layers it draws.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,7 +11,6 @@ public class UICamera : MonoBehaviour
 
 	public bool useMouse = true;
 	public bool useTouch = true;
-	public LayerMask eventReceiverMask = -1;
 
 	// The object each pointer (mouse or finger) pressed, until it is released.
 	readonly Dictionary<int, GameObject> mPressed = new Dictionary<int, GameObject>();
@@ -39,7 +38,7 @@ public class UICamera : MonoBehaviour
 		Camera cam = GetComponent<Camera>();
 		if (cam == null) return null;
 		RaycastHit hit;
-		if (Physics.Raycast(cam.ScreenPointToRay(screenPos), out hit, float.PositiveInfinity, cam.cullingMask & eventReceiverMask))
+		if (Physics.Raycast(cam.ScreenPointToRay(screenPos), out hit, float.PositiveInfinity, cam.cullingMask))
 			return hit.collider.gameObject;
 		return null;
 	}

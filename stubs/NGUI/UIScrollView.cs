@@ -33,7 +33,7 @@ public class UIScrollView : MonoBehaviour
 
 public class UICenterOnChild : MonoBehaviour
 {
-	public float springStrength = 8f;
+	const float SpringStrength = 8f;
 
 	// Springs the scroll view above so that the child of this object nearest to the view's centre comes to the centre.
 	public void Recenter()
@@ -52,7 +52,7 @@ public class UICenterOnChild : MonoBehaviour
 			offset.z = 0f;
 			if (offset.sqrMagnitude < bestDist) { bestDist = offset.sqrMagnitude; best = offset; }
 		}
-		if (bestDist < float.MaxValue) SpringPanel.Begin(view.gameObject, vt.localPosition - best, springStrength);
+		if (bestDist < float.MaxValue) SpringPanel.Begin(view.gameObject, vt.localPosition - best, SpringStrength);
 	}
 
 	// The position of t in the space of view's parent, from the local transforms between them.

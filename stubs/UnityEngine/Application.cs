@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Application, RuntimePlatform, SystemLanguage, Screen, ScreenOrientation and SystemInfo
-// (Unity engine player settings). Platform, bundle id, language, screen size and build scenes come from the host (EngineHost);
+// (Unity engine player settings). Platform, bundle id, screen size and build scenes come from the host (EngineHost);
 // levels are plain: loading one only records its name and index, no scene files exist and the world stays.
 using System;
 using System.Collections.Generic;
@@ -8,13 +8,12 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+		OSXPlayer = 1, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
 	}
 
-	public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Spanish = 34, Unknown = 42 }
+	public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Spanish = 34 }
 
-	public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+	public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3 }
 
 	public static class Application
 	{
@@ -28,9 +27,7 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return dataPath; } }
 		public static RuntimePlatform platform { get; internal set; } = DefaultPlatform;
 		public static string identifier { get; internal set; } = DefaultIdentifier;
-		public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
-		public static bool isEditor { get { return platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.LinuxEditor; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.IPhonePlayer || platform == RuntimePlatform.Android; } }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } } // the stand-in's device
 		public static int targetFrameRate { get; set; } = -1;
 		public static string loadedLevelName { get { return level; } }
 		public static int loadedLevel { get { return levelIndex; } }
@@ -70,7 +67,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			platform = DefaultPlatform; identifier = DefaultIdentifier; systemLanguage = SystemLanguage.English;
+			platform = DefaultPlatform; identifier = DefaultIdentifier;
 			targetFrameRate = -1; url = null; level = ""; levelIndex = -1; buildScenes = new string[0]; loads.Clear();
 		}
 	}

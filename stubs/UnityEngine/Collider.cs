@@ -92,8 +92,6 @@ namespace UnityEngine
 	{
 		[SerializeField] Vector3 m_Center;
 		[SerializeField] float m_Radius = 0.5f;
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 
 		float WorldRadius
 		{
@@ -139,7 +137,6 @@ namespace UnityEngine
 					m_Mesh = GetComponent<MeshFilter>().sharedMesh;
 				return m_Mesh;
 			}
-			set { m_Mesh = value; }
 		}
 
 		public override Bounds bounds

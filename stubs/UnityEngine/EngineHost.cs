@@ -51,7 +51,6 @@ namespace UnityEngine
 
 		public static void SetPlatform(RuntimePlatform platform) { Application.platform = platform; }
 		public static void SetIdentifier(string identifier) { Application.identifier = identifier; }
-		public static void SetLanguage(SystemLanguage language) { Application.systemLanguage = language; }
 		public static void NameLayer(int layer, string name) { LayerMask.names[layer] = name; }
 		public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
 		public static void SetBuildScenes(params string[] names) { Application.buildScenes = (string[])names.Clone(); }

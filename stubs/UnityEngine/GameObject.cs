@@ -29,7 +29,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get { return objectTag; } set { objectTag = value ?? "Untagged"; } }
-		public bool CompareTag(string value) { return objectTag == value; }
 
 		public bool activeSelf { get { return selfActive; } }
 		public bool activeInHierarchy { get { return selfActive && (t.p == null || t.p.go.activeInHierarchy); } }
@@ -49,8 +48,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;

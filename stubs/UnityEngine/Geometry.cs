@@ -8,10 +8,10 @@ namespace UnityEngine
 		float mx, my, mw, mh;
 		public Rect(float x, float y, float width, float height) { mx = x; my = y; mw = width; mh = height; }
 
-		public float x { get { return mx; } set { mx = value; } }
-		public float y { get { return my; } set { my = value; } }
-		public float width { get { return mw; } set { mw = value; } }
-		public float height { get { return mh; } set { mh = value; } }
+		public float x { get { return mx; } }
+		public float y { get { return my; } }
+		public float width { get { return mw; } }
+		public float height { get { return mh; } }
 		public float xMin { get { return mx; } set { float xm = xMax; mx = value; mw = xm - mx; } }
 		public float yMin { get { return my; } set { float ym = yMax; my = value; mh = ym - my; } }
 		public float xMax { get { return mx + mw; } set { mw = value - mx; } }
@@ -24,21 +24,13 @@ namespace UnityEngine
 		Vector3 c, e;
 		public Bounds(Vector3 center, Vector3 size) { c = center; e = size * 0.5f; }
 
-		public Vector3 center { get { return c; } set { c = value; } }
-		public Vector3 extents { get { return e; } set { e = value; } }
-		public Vector3 size { get { return e * 2f; } set { e = value * 0.5f; } }
-		public Vector3 min { get { return c - e; } set { SetMinMax(value, max); } }
+		public Vector3 center { get { return c; } }
+		public Vector3 size { get { return e * 2f; } }
+		public Vector3 min { get { return c - e; } }
 		public Vector3 max { get { return c + e; } set { SetMinMax(min, value); } }
 
 		public void SetMinMax(Vector3 min, Vector3 max) { e = (max - min) * 0.5f; c = min + e; }
 		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
-		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
-		public bool Intersects(Bounds o)
-		{
-			Vector3 a = min, b = max, oa = o.min, ob = o.max;
-			return a.x <= ob.x && b.x >= oa.x && a.y <= ob.y && b.y >= oa.y && a.z <= ob.z && b.z >= oa.z;
-		}
 
 		public override string ToString() { return "Center: " + c + ", Extents: " + e; }
 	}
@@ -47,9 +39,8 @@ namespace UnityEngine
 	{
 		Vector3 o, d;
 		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
-		public Vector3 origin { get { return o; } set { o = value; } }
-		public Vector3 direction { get { return d; } set { d = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return o + d * distance; }
+		public Vector3 origin { get { return o; } }
+		public Vector3 direction { get { return d; } }
 		public override string ToString() { return "Origin: " + o + ", Dir: " + d; }
 	}
 
@@ -58,9 +49,6 @@ namespace UnityEngine
 		Vector3 n;
 		float d;
 		public Plane(Vector3 inNormal, Vector3 inPoint) { n = inNormal.normalized; d = -Vector3.Dot(n, inPoint); }
-		public Plane(Vector3 inNormal, float d) { n = inNormal.normalized; this.d = d; }
-		public Vector3 normal { get { return n; } }
-		public float distance { get { return d; } }
 		public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(n, p) + d; }
 	}
 }

@@ -6,9 +6,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		LeftControl = 306, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+		None = 0, Escape = 27, Space = 32, R = 114, LeftControl = 306, Mouse0 = 323
 	}
 
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
@@ -42,7 +40,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static Vector3 acceleration { get { return accel; } }
 		public static int touchCount { get { return touchList.Length; } }
-		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
 
 		internal static void Press(KeyCode k) { if (held.Add(k)) downNext.Add(k); }

@@ -5,8 +5,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		int mask;
-		public int value { get { return mask; } set { mask = value; } }
-
 		public static implicit operator int(LayerMask m) { return m.mask; }
 		public static implicit operator LayerMask(int i) { LayerMask m; m.mask = i; return m; }
 
@@ -25,7 +23,5 @@ namespace UnityEngine
 			for (int i = 0; i < 32; i++) if (names[i] != null && names[i] == layerName) return i;
 			return -1;
 		}
-
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
 	}
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
 			set { if (this is Component c && c.go != null) c.go.name = value; else objectName = value ?? ""; }
 		}
 
-		public int GetInstanceID() { return id; }
-
 		public static implicit operator bool(Object o) { return !(o is null) && !o.destroyed; }
 
 		public static bool operator ==(Object a, Object b)
@@ -43,8 +41,6 @@ namespace UnityEngine
 			if (obj is null) return;
 			World.pendingDestroys.Add(new KeyValuePair<Object, double>(obj, Time.now + t));
 		}
-
-		public static void DestroyImmediate(Object obj) { World.DestroyNow(obj); }
 
 		/// <summary>First among the active objects (in creation order) holding a T.</summary>
 		public static T FindObjectOfType<T>() where T : Object
@@ -74,8 +70,5 @@ namespace UnityEngine
 		}
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
-	}
+	public class ScriptableObject : Object { }
 }

@@ -12,10 +12,5 @@ namespace UnityEngine
 		/// <summary>Integer in [min, max); min when max is not above min.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 
-		/// <summary>Float in [min, max], both ends included.</summary>
-		public static float Range(float min, float max) { return min + (max - min) * value; }
-
-		public static float value { get { return (float)(rng.Next(0, 16777217) / 16777216.0); } }
-
 	}
 }

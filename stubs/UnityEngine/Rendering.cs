@@ -54,7 +54,6 @@ namespace UnityEngine
 		public void SetTextureScale(string name, Vector2 value) { scales[name] = value; }
 		public Vector2 GetTextureScale(string name) { Vector2 v; return scales.TryGetValue(name, out v) ? v : new Vector2(1f, 1f); }
 		public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
-		public Vector2 GetTextureOffset(string name) { Vector2 v; offsets.TryGetValue(name, out v); return v; }
 	}
 
 	public sealed class Mesh : Object
@@ -112,12 +111,14 @@ namespace UnityEngine
 
 		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; ownsMesh = false; } }
 
-		// The first read gives this filter its own copy of the shared mesh.
+		// The first read gives this filter its own copy of the shared mesh (a new empty one when it has none).
 		public Mesh mesh
 		{
 			get
 			{
-				if (!ownsMesh && m_Mesh != null)
+				if (m_Mesh == null)
+					m_Mesh = new Mesh();
+				else if (!ownsMesh)
 				{
 					Mesh copy = new Mesh { name = m_Mesh.name + " Instance" };
 					m_Mesh.CopyTo(copy);
@@ -144,7 +145,7 @@ namespace UnityEngine
 			set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
 		}
 
-		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
+		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } }
 
 		// Reading material(s) gives this renderer its own copies of the shared materials, once.
 		public Material material

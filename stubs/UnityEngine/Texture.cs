@@ -107,8 +107,8 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
-	public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
+	public enum RenderTextureFormat { ARGB32 = 0 }
+	public enum RenderTextureReadWrite { Default = 0 }
 
 	public class RenderTexture : Texture
 	{

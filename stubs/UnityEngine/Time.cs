@@ -4,16 +4,13 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double now, fixedNow, realNow;
-		internal static float dt = 1f / 60f, unscaledDt = 1f / 60f;
+		internal static float dt = 1f / 60f;
 		internal static bool inFixed;
 		static float scale = 1f;
 
 		public static float time { get { return (float)(inFixed ? fixedNow : now); } }
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : dt; } }
-		public static float unscaledDeltaTime { get { return unscaledDt; } }
-		public static float unscaledTime { get { return (float)realNow; } }
 		public static float realtimeSinceStartup { get { return (float)realNow; } }
-		public static float fixedTime { get { return (float)fixedNow; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; internal set; }
 
@@ -26,7 +23,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			now = fixedNow = realNow = 0; dt = unscaledDt = 1f / 60f; inFixed = false; scale = 1f; fixedDeltaTime = 0.02f; frameCount = 0;
+			now = fixedNow = realNow = 0; dt = 1f / 60f; inFixed = false; scale = 1f; fixedDeltaTime = 0.02f; frameCount = 0;
 		}
 	}
 }

@@ -30,9 +30,9 @@ namespace UnityEngine
 			set { lr = p == null ? value : Quaternion.Inverse(p.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 lossyScale { get { return p == null ? ls : Vector3.Scale(p.lossyScale, ls); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
@@ -50,11 +50,8 @@ namespace UnityEngine
 		}
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public Transform parent { get { return p; } set { SetParent(value, true); } }
-		public Transform root { get { Transform r = this; while (r.p != null) r = r.p; return r; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		[Obsolete("use Transform.childCount instead.")]
@@ -66,8 +63,6 @@ namespace UnityEngine
 			for (Transform x = this; x != null; x = x.p) if (x == (object)other) return true;
 			return false;
 		}
-
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
 		/// <summary>Moves this under newParent (last child); with worldPositionStays the world pose is kept.</summary>
 		public void SetParent(Transform newParent, bool worldPositionStays)
@@ -118,15 +113,10 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+		public void Rotate(Vector3 eulers) { lr = lr * Quaternion.Euler(eulers); }
+		public void Rotate(Vector3 eulers, Space relativeTo) { Rotate(eulers); } // Space has only Self: the callers' one
 
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) lr = lr * q; else rotation = q * rotation;
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
+		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
 
 		/// <summary>Turns this about the world axis through point, moving and rotating it.</summary>
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -136,7 +126,6 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{

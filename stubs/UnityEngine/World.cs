@@ -181,7 +181,6 @@ namespace UnityEngine
 			try
 			{
 				Time.frameCount++;
-				Time.unscaledDt = delta;
 				Time.realNow += delta;
 				Time.dt = delta * Time.timeScale;
 				Time.now += Time.dt;

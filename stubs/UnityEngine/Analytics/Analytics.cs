@@ -4,17 +4,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok, InvalidData }
-
 	public static class Analytics
 	{
-		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+		public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
 		{
-			if (string.IsNullOrEmpty(customEventName)) return AnalyticsResult.InvalidData;
+			if (string.IsNullOrEmpty(customEventName)) return;
 			// A copy, as the event is sent at once: later changes to the caller's dictionary are not seen.
 			AnalyticsHost.events.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName,
 				eventData == null ? new Dictionary<string, object>() : new Dictionary<string, object>(eventData)));
-			return AnalyticsResult.Ok;
 		}
 	}
 

@@ -5,9 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-
-	public enum PurchaseFailureReason { PurchasingUnavailable, PaymentDeclined, ProductUnavailable, UserCancelled, Unknown }
+	public enum PurchaseFailureReason { PaymentDeclined }
 
 	public class Product
 	{

@@ -1,4 +1,4 @@
-// Stand-in for Unity UI (UnityEngine.UI): the widgets keep their values; Slider and Scrollbar keep theirs in range.
+// Stand-in for Unity UI (UnityEngine.UI): the widgets keep their values; Slider and Scrollbar keep theirs in 0..1.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -22,10 +22,8 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		public float minValue = 0f;
-		public float maxValue = 1f;
 		float m_Value;
-		public float value { get => m_Value; set => m_Value = Mathf.Clamp(value, minValue, maxValue); }
+		public float value { get => m_Value; set => m_Value = Mathf.Clamp01(value); }
 	}
 
 	public class Scrollbar : Selectable

@@ -17,10 +17,10 @@ public static class BuildOptionData {
 		"com.alvovo.pmcontainer",
 		"com.alvovo.paintmycat",
 		"com.alvovo.paintmycatfree",
-		"com.alvovo.paintmyzoo",
-		"com.alvovo.paintmyhorse",
-		"com.alvovo.paintmytown",
-		"com.alvovo.paintmycar"
+		"com.alvovo.pmzoo",
+		"com.alvovo.pmhorse",
+		"com.alvovo.pmtown",
+		"com.alvovo.pmcar"
 	};
 
 	/// <summary>

@@ -168,6 +168,13 @@ public class HorseTests : WorldTest
 		RunSeconds(1f);
 		Assert.Equal(end, horse.transform.position);
 		Assert.True(end.z > 16f);
+
+		// A looping course goes from the last target back to the first.
+		course.loopTargets = true;
+		course.NextMoveTarget();
+		course.NextMoveTarget();
+		Assert.True(course.NextMoveTarget());
+		Assert.Same(course.moveTargets[0].transform, horse.moveTarget);
 	}
 
 	[Fact]

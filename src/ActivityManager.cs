@@ -239,9 +239,9 @@ public class ActivityManager : MonoBehaviour
             // diagonal drag adds about 1.41 per second, so reaching cleanLevel (1.333) takes
             // roughly a second of steady scrubbing.
             washLevel = washLevel + ((Mathf.Abs(g.deltaPosition.normalized.x) + Mathf.Abs(g.deltaPosition.normalized.y)) * Time.deltaTime);
-            // Falls from 1 (dirty) to 0 (clean) as washLevel rises. The clamp keeps the value in
-            // range once washLevel passes cleanLevel.
-            float currentCleanliness = Mathf.Abs(1 - washLevel / cleanLevel);
+            // Falls from 1 (dirty) to 0 (clean) as washLevel rises. The clamp holds it at 0 once
+            // washLevel passes cleanLevel.
+            float currentCleanliness = 1 - washLevel / cleanLevel;
             currentCleanliness = Mathf.Clamp01(currentCleanliness);
 
             // The square root keeps the dirt visible for longer: at 0.25 remaining it still shows

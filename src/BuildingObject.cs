@@ -92,6 +92,7 @@ public class BuildingObject : MonoBehaviour, ITouchable {
 		pickedUp = true;
 		pickupPosition = transform.position;
 		TouchManager.instance.selected = this;
+		TouchManager.instance.Reset();
 		ParticleManager.instance.PickupPreview(this);
 	}
 

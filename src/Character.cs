@@ -29,6 +29,7 @@ public class Character : MonoBehaviour, ITouchable {
 		pickedUp = true;
 		pickupPosition = transform.position;
 		TouchManager.instance.selected = this;
+		TouchManager.instance.Reset();
 		ParticleManager.instance.PickupCharacter(this);
 	}
 

@@ -137,6 +137,7 @@ public class ContainerStoreMasterControl : MonoBehaviour
         if ( (Application.identifier == "com.alvovo.paintmycat" || Application.identifier == "com.alvovo.paintmycatmac") && useAgeGateOniOS)
         {
             ageGate.gameObject.SetActive(true);
+            ageGate.GetComponent<ContainerAgeGate>().SetupAgeGate(activeProject);
         }
         else
         {

@@ -32,6 +32,7 @@ public class Item : MonoBehaviour, ITouchable {
 		pickedUp = true;
 		pickupPosition = transform.position;
 		TouchManager.instance.selected = this;
+		TouchManager.instance.Reset();
 		ParticleManager.instance.PickupItem(this);
 	}
 

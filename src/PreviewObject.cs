@@ -24,6 +24,7 @@ public class PreviewObject : MonoBehaviour, ITouchable {
 		pickedUp = true;
 		pickupPosition = transform.position;
 		TouchManager.instance.selected = this;
+		TouchManager.instance.Reset();
 		ParticleManager.instance.PickupPreview(this);
 	}
 

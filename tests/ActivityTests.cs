@@ -133,7 +133,17 @@ public class ActivityTests : WorldTest
 		for (int i = 0; i < 3; i++)
 			Assert.Equal(bought || i < 2, grid.transform.GetChild(i).GetComponentInChildren<Renderer>().material.GetTexture("_ColouringTex") != null);
 		var food = grid.transform.GetChild(0).GetChild(0);
-		DragOnUI(food, 40f);
+		// Raised far enough to follow the finger, then let go below the point where it is eaten.
+		Vector2 at = ui.WorldToScreenPoint(food.position);
+		MouseDown(at);
+		foreach (float up in new[] { 0f, 30f, 60f, 90f, 120f, 80f, 40f })
+		{
+			MouseMove(at + new Vector2(0f, up));
+			Frame();
+		}
+		Assert.NotEqual(Vector3.zero, food.localPosition);
+		MouseUp();
+		Frame();
 		Assert.Equal(Vector3.zero, food.localPosition);
 		DragOnUI(food, 120f);
 		RunSeconds(3f);
@@ -177,7 +187,8 @@ public class ActivityTests : WorldTest
 			MouseMove(new Vector2(300f + 3f * i, 300f - 3f * i));
 			Frame();
 		}
-		Assert.True(babyMat.GetFloat("_dirtAmount") < 0.2f && am.HatPanel.activeSelf);
+		Assert.True(am.HatPanel.activeSelf);
+		Assert.Equal(0f, babyMat.GetFloat("_dirtAmount"));
 	}
 
 	// Job 4, ocean: stopped at the mud, it heads for the clean zone once the algae is cleared.

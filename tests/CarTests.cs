@@ -83,7 +83,10 @@ public class CarTests : WorldTest
 		sector.onlyOnce = onlyOnce;
 		sector.timer = timer;
 		(sector.specialCamera = Make("SlowCam").AddComponent<Camera>()).enabled = false;
-		sector.particles = Make("Sparks").AddComponent<ParticleSystem>();
+		GameObject sparks = Make("Sparks");
+		sparks.SetActive(false);
+		(sector.particles = sparks.AddComponent<ParticleSystem>()).playOnAwake = false;
+		sparks.SetActive(true);
 		Frame();
 		car.transform.position = Vector3.right * 0.2f;
 		Frame();

@@ -120,18 +120,21 @@ public class HubTests : WorldTest, IDisposable
 		ContainerAgeGate gate = control.ageGate.GetComponent<ContainerAgeGate>();
 		control.store.BuyYearly();
 		Assert.True(On(control.ageGate) && !On(control.store));
+		gate.Tap();
 		gate.ReturnToStore();
 		Assert.True(On(control.store) && !On(control.ageGate));
+		// Each showing counts its own taps: after a wrong answer and after a purchase attempt.
+		for (int showing = 0; showing < 2; showing++)
+		{
+			control.store.BuyMonthly();
+			gate.Tap();
+			Assert.True(On(control));
+			gate.Tap();
+			Assert.False(On(control));
+			control.ShowStore(NoCams, null, null);
+		}
 		control.PrepareForPurchase(0);
 		gate.Tap();
-		Assert.True(On(control));
-		gate.Tap();
-		Assert.False(On(control));
-
-		control.ShowStore(NoCams, null, null);
-		control.PrepareForPurchase(0);
-		gate.Tap();
-		Assert.True(On(control));
 		control.SoftExit();
 		Assert.True(On(control.store) && !On(control.ageGate));
 		control.SoftExit();

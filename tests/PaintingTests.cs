@@ -332,7 +332,9 @@ public class PaintingTests : WorldTest
 		rooms.currentlySelectedScene = DorteroSceneManager.SceneId.Lab;
 		Click(done);
 		EngineHost.RunSeconds(20);
-		Assert.Equal(new[] { false, false, true, false }, rooms.sceneObjects.Select((r, i) => r.activeSelf && rooms.sceneCameras[i].enabled).ToArray());
+		bool[] lab = { false, false, true, false };
+		Assert.Equal(lab, rooms.sceneObjects.Select(r => r.activeSelf).ToArray());
+		Assert.Equal(lab, rooms.sceneCameras.Select(c => c.enabled).ToArray());
 		Assert.True(roomPanel.activeSelf && !paintPanel.activeSelf && !galleryPanel.activeSelf);
 	}
 

@@ -225,6 +225,8 @@ public class PluginTests : WorldTest
 
 		Click(Centre, Centre);
 		Assert.False(binding.enabled);
+		Click(Centre, Centre);
+		Assert.False(binding.enabled);
 		PressKey(KeyCode.R);
 		Assert.False(video.isRecording);
 

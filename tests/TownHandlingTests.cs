@@ -111,9 +111,9 @@ public class TownHandlingTests : WorldTest
 	static Vector3 Flat(Component c) { return Vector3.Scale(c.transform.position, new Vector3(1, 0, 1)); }
 	static void Near(Vector3 want, Vector3 got, float tolerance = 0.05f) { Assert.True(Vector3.Distance(want, got) < tolerance); }
 
-	// The event system's calls for a drag that starts over cell (0,0).
+	// The event system's calls for a drag that starts over cell (0,0) unless told otherwise.
 	static TouchHandler Th(Component c) { return c.GetComponent<TouchHandler>(); }
-	static void Press(Component c) { H.MouseDown(Screen(0, 0)); H.Frame(); Th(c).OnBeginDrag(Ev()); }
+	static void Press(Component c, int x = 0, int y = 0) { H.MouseDown(Screen(x, y)); H.Frame(); Th(c).OnBeginDrag(Ev()); }
 	static void DragTo(Component c, int x, int y) { H.MouseMove(Screen(x, y)); H.Frame(); Th(c).OnDrag(Ev()); }
 	static void Release(Component c) { H.MouseUp(); Th(c).OnEndDrag(Ev()); H.Frame(); }
 	static void Drag(Component c, int x, int y) { Press(c); DragTo(c, x, y); Release(c); }
@@ -197,6 +197,13 @@ public class TownHandlingTests : WorldTest
 		Assert.True(Cell(1, 0).Occupier == b && Cell(0, 0).Occupier == null);
 		H.RunSeconds(1.5f);
 		Assert.Empty(All<TouchableParticleFollower>());
+
+		// The kid tapped on its cell, then a short drag within the house's own cell: it stays.
+		H.MouseDown(Screen(0, 2)); H.Frame();
+		Th(Object.Instantiate(kid).transform).OnPointerClick(Ev());
+		Press(b, 1, 0);
+		Release(b);
+		Assert.True(Cell(1, 0).Occupier == b && Cell(0, 2).Occupier == null);
 	}
 
 	[Fact]
@@ -223,6 +230,16 @@ public class TownHandlingTests : WorldTest
 		Drag(kidPreview, 2, 0);
 		Drag(kidPreview, 0, 2); // one character at most
 		Near(Cell(2, 0).transform.position, All<Character>().Single(o => o.gameObject.activeInHierarchy).transform.position);
+
+		// A ball preview dragged a little within the bar, never over the town, builds nothing.
+		creation.SetType(CreationConfig.Type.Nature);
+		H.Frame();
+		Transform ballPreview = slots.GetChild(0);
+		Vector2 start = Camera.main.WorldToScreenPoint(ballPreview.position);
+		H.MouseDown(start); H.Frame(); Th(ballPreview).OnBeginDrag(Ev());
+		H.MouseMove(start + new Vector2(5, 0)); H.Frame(); Th(ballPreview).OnDrag(Ev(5));
+		Release(ballPreview);
+		Assert.DoesNotContain(All<Item>(), o => o.gameObject.activeInHierarchy);
 	}
 
 	[Fact]

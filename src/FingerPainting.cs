@@ -507,6 +507,7 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 		projectUV.uv_channel = ProjectUV.uv_channels.UV2;
 		projectUV.Project ();
 		sharedMesh.uv2 = newMeshObject.GetComponent<MeshFilter> ().mesh.uv2;
+		Destroy (newMeshObject);
 	}
 
 	void MoveMagicTextureCamera ()
@@ -1206,7 +1207,7 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 
 		//midgrey to lightgrey
 		Color32 darkGrey = new Color32 (51, 51, 51, 255);
-		Color32 lightGrey = new Color32 (204, 204, 204, 204);
+		Color32 lightGrey = new Color32 (204, 204, 204, 255);
 
 		colourSets [11].colours = new Color[8];
 		for (int j = 0; j < 8; j++) {
@@ -1592,6 +1593,11 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 		paintingsCount++;
 		PlayerPrefs.SetInt ("PaintingsCount", paintingsCount);
 
+		if (spawned3DModel == null) {
+			caller.ExecuteSwitchMenu ();
+			return;
+		}
+
 		GetComponent<MeshRenderer> ().enabled = false;
 		RevealPanel.SetActive (true);
 
@@ -1868,7 +1874,7 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 		if (finishRevealData.prevUseTouchValue == true) {//some scenes are set to mouse input only, others touch only.
 			finishRevealData.uiCamera.EnableMouseAndTouch(1);//wait >.1f seconds as uicamera caches numtouches etc every frame, so won't have changed from this frame.
 		} else {
-			finishRevealData.uiCamera.useMouse = false;
+			finishRevealData.uiCamera.useMouse = finishRevealData.prevUseMouseValue;
 			finishRevealData.uiCamera.useTouch = false;
 		}
 

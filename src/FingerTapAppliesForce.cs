@@ -37,6 +37,8 @@ public class FingerTapAppliesForce : MonoBehaviour
         FingerGestures.OnDragBegin -= FingerGestures_OnDragBegin;
         FingerGestures.OnDragMove -= FingerGestures_OnDragMove;
         FingerGestures.OnDragEnd -= FingerGestures_OnDragEnd;
+        // A drag that is still on ends here, since its drag-end event can no longer arrive.
+        FingerGestures_OnDragEnd(Vector2.zero);
     }
 
 	void OnFingerTap(Vector2 pos)

@@ -94,7 +94,7 @@ public class HorseController : MonoBehaviour
 			}
 
 			horseAnimator.SetFloat("turnSpeed", bias);
-			transform.RotateAround(transform.position, transform.up, Mathf.Deg2Rad * turnSpeed * Time.deltaTime * bias);
+			transform.RotateAround(transform.position, transform.up, turnSpeed * Time.deltaTime * bias);
 
 			// Speed equals the distance, so the horse slows as it closes in: 3 units away gives
 			// speed 3.

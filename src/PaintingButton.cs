@@ -232,7 +232,7 @@ public class PaintingButton : NGUISwitchMenu {
 		if (usePerspective) {
 			if (foregroundLock == null) {
 				myLockIcon.enabled = pictureIsLocked;
-				GetComponent<Collider> ().enabled = pictureIsLocked;
+				GetComponent<Collider> ().enabled = !pictureIsLocked;
 			}
 			else
 			{

@@ -2,10 +2,11 @@ using UnityEngine;
 
 public class ParticleSelector : MonoBehaviour {
 	public GameObject[] splineParticleSystems;
+	Vector2 scrollPosition;
 	
 	void OnGUI () {
 		
-		GUILayout.BeginScrollView (Vector2.zero);
+		scrollPosition = GUILayout.BeginScrollView (scrollPosition);
 
 		foreach (GameObject system in splineParticleSystems) {
 			if(GUILayout.Button(system.name) ) {

@@ -52,7 +52,7 @@ public class PhotoCamera : MonoBehaviour
 				base.transform.localEulerAngles += rotation;
 				// Pitch is clamped to 10..80 degrees so the camera stays above the car and never
 				// flips over the top; roll is forced to zero.
-				base.transform.localEulerAngles = new Vector3(Mathf.Clamp(base.transform.localEulerAngles.x, 10f, 80f), base.transform.localEulerAngles.y, 0f);
+				base.transform.localEulerAngles = new Vector3(Mathf.Clamp(Mathf.DeltaAngle(0f, base.transform.localEulerAngles.x), 10f, 80f), base.transform.localEulerAngles.y, 0f);
 				this.prevPos = currentPos;
 			}
 		}
@@ -63,7 +63,7 @@ public class PhotoCamera : MonoBehaviour
 			this.delta *= 0.9f;
 			Vector3 drift = new Vector3(-this.delta.y, this.delta.x, 0f);
 			base.transform.localEulerAngles += drift;
-			base.transform.localEulerAngles = new Vector3(Mathf.Clamp(base.transform.localEulerAngles.x, 10f, 80f), base.transform.localEulerAngles.y, 0f);
+			base.transform.localEulerAngles = new Vector3(Mathf.Clamp(Mathf.DeltaAngle(0f, base.transform.localEulerAngles.x), 10f, 80f), base.transform.localEulerAngles.y, 0f);
 		}
 	}
 }

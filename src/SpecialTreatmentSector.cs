@@ -94,13 +94,13 @@ public class SpecialTreatmentSector : MonoBehaviour {
         }
 
         //track the time
-        if (onlyOnce && runningTimer > 0f && rampUp)
+        if (timer > 0f && runningTimer > 0f && rampUp)
         {
             // With a positive timer the factor reaches 1 after timer real seconds, the count hits
             // 0, and the next frame stops the treatment.
             runningTimer = Mathf.Lerp(runningTimer, 0f, (Time.realtimeSinceStartup - startTime) / timer);
         }
-        else if (onlyOnce && runningTimer <= 0f && rampUp)
+        else if (timer > 0f && runningTimer <= 0f && rampUp)
         { 
             StopTreatment();
         }

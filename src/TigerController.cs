@@ -27,9 +27,8 @@ public class TigerController : MonoBehaviour
                 Debug.DrawRay(transform.position, transform.forward, Color.blue);
                 Quaternion targetRot = Quaternion.LookRotation(oasisPosition - transform.position);
                 Quaternion startRot = transform.rotation;
-                // The turn is capped at 5 degrees per frame, so at 60 fps that is 300 degrees per
-                // second.
-                Quaternion rot = Quaternion.RotateTowards(startRot, targetRot, 5f);
+                // The turn is capped at maxTurnPerSecond, whatever the frame rate.
+                Quaternion rot = Quaternion.RotateTowards(startRot, targetRot, maxTurnPerSecond * Time.deltaTime);
                 transform.rotation = rot;
 
                 // The tiger moves along its new facing rather than straight at the oasis, so it

@@ -38,9 +38,9 @@ public class TweenToolsPrescroll : MonoBehaviour {
         float currentTime = 0;
         while(currentTime < totalTime)
         {
-            // The curve input rises at (1 - startScroll) per second. With startScroll 0.2 and
-            // totalTime 2, it ends near 1.8.
-            float eval = startScroll +(currentTime*(1-startScroll));
+            // The curve input rises from startScroll to 1 over totalTime. With startScroll 0.2 and
+            // totalTime 2, it is 0.6 after one second.
+            float eval = startScroll +(currentTime/totalTime*(1-startScroll));
             scrollbar.value = percentCurve.Evaluate(eval);
             currentTime += Time.deltaTime;
             yield return new WaitForEndOfFrame();

@@ -50,7 +50,7 @@ public class UnlockDemoButton : MonoBehaviour, IPointerClickHandler, IDragHandle
 	public void UnlockPreview() {
 		if(target != null) {
 			if(target.GetComponent<PreviewObject>() != null ) {
-				target.GetComponent<Collider>().enabled = true;
+				target.GetComponentInChildren<Collider>().enabled = true;
 			} else {
 				target.GetComponent<Button> ().interactable = true;
 			}

@@ -54,6 +54,11 @@ public class CarTests : WorldTest
 		Frame();
 		Frame();
 		Near(y + 17.1f, rig.transform.localEulerAngles.y);
+		MouseDown(new Vector2(500f, 0f));
+		Frame();
+		Move(500f, 500f); // 100 degrees up stops at 10
+		Near(10f, rig.transform.localEulerAngles.x);
+		MouseUp();
 		rig.SetActive(false);
 		Frame();
 		Assert.False(CarCamera.photoCameraActive || button.activeSelf || !chase.enabled);
@@ -119,6 +124,13 @@ public class CarTests : WorldTest
 		Frame();
 		car.transform.position = Vector3.zero;
 		Frame();
+		Assert.False(sector.specialCamera.enabled);
+		Assert.Equal(1f, Time.timeScale);
+
+		Object.Destroy(sector.gameObject);
+		car.transform.position = Vector3.back * 10f;
+		sector = Sector(car, false, 0.5f); // the timer ends it without onlyOnce too
+		RunSeconds(1.7f);
 		Assert.False(sector.specialCamera.enabled);
 		Assert.Equal(1f, Time.timeScale);
 	}

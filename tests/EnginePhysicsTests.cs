@@ -265,7 +265,7 @@ public class EnginePhysicsTests : WorldTest
 		tiger.oasisPosition = V(5, 0, 0);
 		tiger.speed = 2f;
 		tiger.goFindOasis = true;
-		Frames(10);
+		Frames(40);
 		Assert.True(anim.IsPlaying("Walk"));
 		Assert.True(tiger.transform.forward.x > 0.6f);
 		RunSeconds(4f);

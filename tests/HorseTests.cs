@@ -20,7 +20,7 @@ public class HorseTests : WorldTest
 	static HorseController Runner(string name, Transform parent = null)
 	{
 		var control = Horse(name, parent, true).AddComponent<HorseController>();
-		control.turnSpeed = 10000f;
+		control.turnSpeed = 175f;
 		return control;
 	}
 

@@ -249,7 +249,7 @@ public class PaintingTests : WorldTest
 		Assert.Equal(NGUITools.ParseColor("FF00FF", 0), sets[8].colours[7]);
 		Assert.Equal(new[] { 3, 4, 3, 3, 3, 3, 3, 3, 3, 6, 2, 3 }, sets.Select(s => s.baseColourIndex).ToArray());
 		Assert.Equal(Color.white, sets[9].colours[0]);
-		Assert.Equal((Color)new Color32(204, 204, 204, 204), sets[11].colours[7]);
+		Assert.Equal((Color)new Color32(204, 204, 204, 255), sets[11].colours[7]);
 	}
 
 	[Fact]
@@ -322,6 +322,13 @@ public class PaintingTests : WorldTest
 		Assert.True(galleryPanel.activeSelf && !paintPanel.activeSelf);
 		EngineHost.RunSeconds(1.1f);
 		Assert.True(uiCam.useMouse && uiCam.useTouch);
+
+		manager.GetColouringInfo(Ball).revealEffectEnabled = false; // no model: straight to the next panel
+		galleryPanel.SetActive(false);
+		paintPanel.SetActive(true);
+		EngineHost.Frame();
+		fp.OnClickMagicNoTransition(done);
+		Assert.True(roomPanel.activeSelf && !paintPanel.activeSelf);
 	}
 
 	[Fact]
@@ -330,8 +337,10 @@ public class PaintingTests : WorldTest
 		Open(Cat);
 		DorteroSceneManager rooms = DorteroSceneManager.Instance;
 		rooms.currentlySelectedScene = DorteroSceneManager.SceneId.Lab;
+		uiCam.useTouch = false; // a mouse-only scene stays so
 		Click(done);
 		EngineHost.RunSeconds(20);
+		Assert.True(uiCam.useMouse && !uiCam.useTouch);
 		bool[] lab = { false, false, true, false };
 		Assert.Equal(lab, rooms.sceneObjects.Select(r => r.activeSelf).ToArray());
 		Assert.Equal(lab, rooms.sceneCameras.Select(c => c.enabled).ToArray());
@@ -392,6 +401,12 @@ public class PaintingTests : WorldTest
 		iap.usesCredits = false;
 		PurchasingHost.MarkBought("Premium"); // in this gallery through isPremiumIncluded
 		Assert.Equal(new[] { false, false }, Reopen());
+		manager.GetColouringInfo(Ball).usePerspective = true; // nor without a foreground lock
+		prefab.foregroundLock = null;
+		prefab.thumbnailCamera = Make("ThumbnailCamera").transform;
+		prefab.cornerColours = new[] { Color.white };
+		prefab.gameObject.AddComponent<UITexture>();
+		Reopen();
 		Click(buttons[0]);
 		Assert.Equal(Ball, fp.GetPictureId());
 		Assert.True(paintPanel.activeSelf && !galleryPanel.activeSelf);

@@ -306,10 +306,14 @@ public class TownHandlingTests : WorldTest
 			Assert.Equal(0.6f, PreviewCanvas.instance.scrollbar.value, 3);
 			kidLock.OnPointerClick(Ev());
 			Assert.True(store.activeSelf);
+			var toy = Make("Preview Toy").AddComponent<PreviewObject>(); // its collider on a child
+			var toyCollider = Make("Model", toy.transform).AddComponent<BoxCollider>();
+			DemoManager.instance.CreateLockObject(toy);
+			Assert.False(toyCollider.enabled);
 
 			DemoManager.instance.DemoUnlocked();
 			H.Frame();
-			Assert.True(kidPreview.GetComponent<Collider>().enabled && grounds[1].interactable);
+			Assert.True(kidPreview.GetComponent<Collider>().enabled && toyCollider.enabled && grounds[1].interactable);
 			grounds[1].GetComponent<GridTypeDataButton>().OnPointerClick(Ev());
 			Assert.Same(grounds[1].GetComponent<GridTypeDataButton>(), painter.selectedButton);
 			Assert.Empty(All<UnlockDemoButton>());

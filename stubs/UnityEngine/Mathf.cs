@@ -20,6 +20,13 @@ namespace UnityEngine
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+		/// <summary>The shortest signed turn from current to target, in -180..180 degrees.</summary>
+		public static float DeltaAngle(float current, float target)
+		{
+			float d = (target - current) % 360f;
+			if (d < 0f) d += 360f;
+			return d > 180f ? d - 360f : d;
+		}
 
 		/// <summary>Critically damped spring toward target (Game Programming Gems 4), using Time.deltaTime.</summary>
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)

@@ -401,7 +401,7 @@ public class PaintingTests : WorldTest
 		iap.usesCredits = false;
 		PurchasingHost.MarkBought("Premium"); // in this gallery through isPremiumIncluded
 		Assert.Equal(new[] { false, false }, Reopen());
-		manager.GetColouringInfo(Ball).usePerspective = true; // nor without a foreground lock
+		manager.GetColouringInfo(Ball).usePerspective = true; // a perspective button with no foreground lock opens too
 		prefab.foregroundLock = null;
 		prefab.thumbnailCamera = Make("ThumbnailCamera").transform;
 		prefab.cornerColours = new[] { Color.white };

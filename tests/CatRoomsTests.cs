@@ -5,7 +5,7 @@ using Id = ColouringManager.PictureId;
 using Room = DorteroSceneManager.SceneId;
 using static SceneHelp;
 
-// The cat's rooms (issue 8).
+// The cat's rooms.
 public class CatRoomsTests : WorldTest
 {
 	static readonly Id[] Progression = { Id.Cat, Id.Playroom, Id.Ball, Id.CatBed, Id.Door, Id.Headphones, Id.Sunglasses, Id.Rocket };

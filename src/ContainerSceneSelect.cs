@@ -25,10 +25,10 @@ public class ContainerSceneSelect : MonoBehaviour {
 	{
 		isInContainer = true;
 		
-		GameObject container = GameObject.Find("Mouse Gestures");
-		if(container)
+		GameObject mouseGestures = GameObject.Find("Mouse Gestures");
+		if(mouseGestures)
 		{
-			Destroy(container);
+			Destroy(mouseGestures);
 		}
 		
 		Debug.Log ("setting is in container: " + isInContainer.ToString());

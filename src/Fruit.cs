@@ -20,13 +20,13 @@ public class Fruit : MonoBehaviour
 		foreach (GameObject child in children)
 		 {
             // Pieces inherit the whole fruit's velocity so the split keeps its motion.
-            GameObject instance = GameObject.Instantiate(child, transform.position, Quaternion.identity) as GameObject;
+            GameObject instance = GameObject.Instantiate(child, transform.position, Quaternion.identity);
             instance.transform.parent = transform.parent;
             instance.transform.localScale = Vector3.one;
             instance.GetComponent<Rigidbody>().velocity = GetComponent<Rigidbody>().velocity;
         }
 
-        GameObject cutInstance = GameObject.Instantiate(cutEffect, transform.position, Quaternion.identity) as GameObject;
+        GameObject cutInstance = GameObject.Instantiate(cutEffect, transform.position, Quaternion.identity);
         cutInstance.transform.parent = transform.parent;
         // The cut effect is shrunk to a thousandth of unit scale.
         cutInstance.transform.localScale = Vector3.one * 0.001f;

@@ -19,7 +19,7 @@ public class FruitSpawner : MonoBehaviour {
         {
             // The upper bound is exclusive for ints, so every part can be picked.
             int index = Random.Range(0, fruitParts.Length);
-            GameObject instance = GameObject.Instantiate(fruitParts[index], transform.position, Quaternion.identity) as GameObject;
+            GameObject instance = GameObject.Instantiate(fruitParts[index], transform.position, Quaternion.identity);
             // Spawned parts become children of the spawner.
             instance.transform.parent = transform;
             instance.transform.localScale = Vector3.one;

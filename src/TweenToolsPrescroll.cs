@@ -29,9 +29,9 @@ public class TweenToolsPrescroll : MonoBehaviour {
         }
         // Button colliders stay off until the scroll ends, so buttons cannot be tapped
         // mid-animation.
-        foreach(BoxCollider a in buttonParent.GetComponentsInChildren<BoxCollider>())
+        foreach(BoxCollider buttonCollider in buttonParent.GetComponentsInChildren<BoxCollider>())
         {
-            a.enabled = false;
+            buttonCollider.enabled = false;
         }
 
         yield return new WaitForSeconds(delay);
@@ -45,9 +45,9 @@ public class TweenToolsPrescroll : MonoBehaviour {
             currentTime += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
-        foreach (BoxCollider a in buttonParent.GetComponentsInChildren<BoxCollider>())
+        foreach (BoxCollider buttonCollider in buttonParent.GetComponentsInChildren<BoxCollider>())
         {
-            a.enabled = true;
+            buttonCollider.enabled = true;
         }
         
         // UI unfreezing is held off for the whole intro.

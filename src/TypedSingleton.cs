@@ -15,8 +15,8 @@ public class TypedSingleton<T> : MonoBehaviour where T : MonoBehaviour {
                 // finds it, but only when exactly one exists.
                 if (typeof(T) == typeof(FingerPainting))
                 {
-                    var tempT = FindObjectOfType<Transform>();
-                    var rootTransform = tempT.Find("/UI Root (2D)");
+                    var anyTransform = FindObjectOfType<Transform>();
+                    var rootTransform = anyTransform.Find("/UI Root (2D)");
                     if (rootTransform != null)
                     {
                         var childPainting = rootTransform.GetComponentsInChildren<FingerPainting>(true);

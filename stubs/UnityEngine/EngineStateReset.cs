@@ -2,7 +2,7 @@
 // the host resets the world (EngineHost.Reset raises Resetting).
 namespace UnityEngine
 {
-	static class EnginePhysicsReset
+	static class EngineStateReset
 	{
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void Register()

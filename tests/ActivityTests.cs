@@ -114,7 +114,7 @@ public class ActivityTests : WorldTest
 
 	static void Near(Vector3 e, Vector3 a, float d) { Assert.InRange((e - a).magnitude, 0f, d); }
 
-	// Job 1 (each step is a helper named for its job, so a failure points at it).
+	// Each step of a play-through is a helper named for its part, so a failure points at it.
 	void Intro()
 	{
 		int k = am.isOcean ? 1 : 0;
@@ -127,7 +127,7 @@ public class ActivityTests : WorldTest
 		Assert.True(am.mainCamera.fieldOfView == 60f && am.FoodPanel.activeSelf);
 	}
 
-	// Job 2. In the free build items after the second lose colour unless bought.
+	// In the free build items after the second lose colour unless bought.
 	void Feed(bool bought)
 	{
 		for (int i = 0; i < 3; i++)
@@ -160,7 +160,7 @@ public class ActivityTests : WorldTest
 		RunSeconds(6f);
 	}
 
-	// Job 3: the baby crosses on the stones and its arrival sends the mother on to the mud.
+	// The baby crosses on the stones and its arrival sends the mother on to the mud.
 	void River()
 	{
 		DroppingsCleared();
@@ -175,7 +175,7 @@ public class ActivityTests : WorldTest
 		Near(am.mudPuddle.transform.position, am.character.transform.position, 0.01f);
 	}
 
-	// Job 4, jungle.
+	// Jungle: rubbing washes the baby clean and the hat panel opens.
 	void MudAndBath()
 	{
 		var babyMat = am.FindCharacterRenderer(am.baby).GetComponent<Renderer>().material;
@@ -191,7 +191,7 @@ public class ActivityTests : WorldTest
 		Assert.Equal(0f, babyMat.GetFloat("_dirtAmount"));
 	}
 
-	// Job 4, ocean: stopped at the mud, it heads for the clean zone once the algae is cleared.
+	// Ocean: stopped at the mud, it heads for the clean zone once the algae is cleared.
 	void Ocean()
 	{
 		DroppingsCleared();
@@ -209,7 +209,6 @@ public class ActivityTests : WorldTest
 		Assert.True(am.HatPanel.activeSelf);
 	}
 
-	// Job 5.
 	void HatAndPhoto()
 	{
 		am.HatPlaced();
@@ -241,7 +240,7 @@ public class ActivityTests : WorldTest
 		HatAndPhoto();
 	}
 
-	// Job 6: a second tap during Hit adds no stars; the food prompt runs once (0.4 units a second).
+	// A second tap during Hit adds no stars; the food prompt runs once (0.4 units a second).
 	[Fact]
 	public void TapShowsStarsAndTutorialPlaysOnceUntilProgress()
 	{
@@ -265,7 +264,6 @@ public class ActivityTests : WorldTest
 		Assert.False(hint.enabled);
 	}
 
-	// Job 7.
 	[Fact]
 	public void LeavingRemovesAnimalsPlaysHomeAndClearsColouring()
 	{

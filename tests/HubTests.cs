@@ -10,7 +10,7 @@ using P = BuildOptionData.Project;
 using Ctl = ContainerStoreMasterControl;
 using static SceneHelp;
 
-// The container hub, its store and age gates, and demo mode (issue 7).
+// The container hub, its store and age gates, and demo mode.
 public class HubTests : WorldTest, IDisposable
 {
 	// The console (Debug.Log) is read by the tests; the hub's statics outlive a scene.

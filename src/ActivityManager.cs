@@ -156,12 +156,12 @@ public class ActivityManager : MonoBehaviour
         baby.transform.localScale = babyScale;
         baby.AddComponent<BabyCharacter>();
         babies.Add(baby);
-        Rigidbody rib = baby.AddComponent<Rigidbody>();
-        rib.isKinematic = true;
+        Rigidbody babyBody = baby.AddComponent<Rigidbody>();
+        babyBody.isKinematic = true;
 
 
-        Rigidbody ri = character.AddComponent<Rigidbody>();
-        ri.isKinematic = true;
+        Rigidbody characterBody = character.AddComponent<Rigidbody>();
+        characterBody.isKinematic = true;
         character.AddComponent<CharacterCollision>();
 
 

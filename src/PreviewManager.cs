@@ -41,7 +41,7 @@ public class PreviewManager : MonoBehaviour {
 		SelectionManager.instance.ShowPreviewCamera(true);
 		bool inDemo = DemoManager.instance != null && DemoManager.instance.InDemo();
 		for (int i = 0; i < unlockables.Length; i++) {
-			GameObject preview = (GameObject)Instantiate(unlockables[i], previewParent.position + Vector3.right * (i * spacing), previewParent.rotation);
+			GameObject preview = Instantiate(unlockables[i], previewParent.position + Vector3.right * (i * spacing), previewParent.rotation);
 			preview.transform.SetParent(previewParent, true);
 			previews.Add(preview);
 			PreviewObject previewObject = preview.GetComponent<PreviewObject>();

@@ -79,7 +79,7 @@ public class PreviewObject : MonoBehaviour, ITouchable {
 		if (prefabToSpawn.GetComponent<Item>() != null) {
 			position += Vector3.up * Item.FLOAT_HEIGHT;
 		}
-		GameObject spawned = (GameObject)Instantiate(prefabToSpawn, position, prefabToSpawn.transform.rotation);
+		GameObject spawned = Instantiate(prefabToSpawn, position, prefabToSpawn.transform.rotation);
 		if (spawned.GetComponent<BuildingObject>() != null) {
 			Vector2[] coords = new Vector2[cells.Length];
 			for (int i = 0; i < cells.Length; i++) {

@@ -118,7 +118,7 @@ public class GroundPaintingUIController : MonoBehaviour, IUIController
 		// Any result other than Invalid changes the ground type, but only Success spawns a
 		// particle.
 		if (result != GridLocationTransformer.TransformResult.Invalid) {
-			location.GetComponent<GridLocation> ().SetGroundType (selectedButton.GetChoice ());
+			location.SetGroundType (selectedButton.GetChoice ());
 		}
 
 		if (result == GridLocationTransformer.TransformResult.Success) {

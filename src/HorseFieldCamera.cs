@@ -20,21 +20,21 @@ public class HorseFieldCamera : MonoBehaviour
   /// </summary>
   private void Start() => this.transform.position = this.cameraHolders[this.cameraIndex].transform.position;
 
-  private void OnEnable() => FingerGestures.OnDragMove += new FingerGestures.DragMoveEventHandler(this.DragFuntion);
+  private void OnEnable() => FingerGestures.OnDragMove += this.DragFuntion;
 
-  private void OnDisable() => FingerGestures.OnDragMove -= new FingerGestures.DragMoveEventHandler(this.DragFuntion);
+  private void OnDisable() => FingerGestures.OnDragMove -= this.DragFuntion;
 
   private void DragFuntion(Vector2 fingerPos, Vector2 deltaPos)
   {
-    Debug.Log((object) deltaPos.x);
+    Debug.Log(deltaPos.x);
     if (this.currentActivity == eHorseFieldActivity.eHFA_Petting)
     {
-      Ray ray = this.GetComponent<Camera>().ScreenPointToRay((Vector3) fingerPos);
+      Ray ray = this.GetComponent<Camera>().ScreenPointToRay(fingerPos);
       RaycastHit hitInfo;
       if (!Physics.Raycast(ray, out hitInfo, float.PositiveInfinity))
         return;
       HorseController component = hitInfo.collider.gameObject.GetComponent<HorseController>();
-      if (!(bool) (Object) component)
+      if (!component)
         return;
       component.Pet();
     }
@@ -53,7 +53,7 @@ public class HorseFieldCamera : MonoBehaviour
       return;
     // Only a single drag event moving more than 60 screen units in x counts; smaller deltas do
     // nothing.
-    if ((double) moveVal > 60.0)
+    if (moveVal > 60.0)
     {
       ++this.cameraIndex;
       if (this.cameraIndex >= this.cameraHolders.Length)
@@ -68,7 +68,7 @@ public class HorseFieldCamera : MonoBehaviour
     }
     else
     {
-      if ((double) moveVal >= -60.0)
+      if (moveVal >= -60.0)
         return;
       --this.cameraIndex;
       if (this.cameraIndex < 0)
@@ -96,8 +96,8 @@ public class HorseFieldCamera : MonoBehaviour
     else if (toggle.name.ToLower().Contains("feed"))
     {
       this.currentActivity = eHorseFieldActivity.eHFA_Eating;
-      if ((bool) (Object) this.horseTarget)
-        Object.Destroy((Object) this.horseTarget);
+      if (this.horseTarget)
+        Object.Destroy(this.horseTarget);
       this.horse.target = this.waterTrough.transform;
     }
     if (this.currentActivity == eHorseFieldActivity.eHFA_TargetChase)
@@ -108,7 +108,7 @@ public class HorseFieldCamera : MonoBehaviour
     {
       this.targetButton.SetActive(false);
       // Leaving target chase parks any existing target on the horse rather than destroying it.
-      if ((bool) (Object) this.horseTarget)
+      if (this.horseTarget)
         this.horseTarget.transform.position = this.horse.transform.position;
     }
   }
@@ -117,13 +117,13 @@ public class HorseFieldCamera : MonoBehaviour
   {
     Vector3 vector3 = new Vector3(0.0f, 0.0f, 0.0f);
     if (Input.touchCount > 0)
-      vector3 = (Vector3) Input.GetTouch(0).position;
+      vector3 = Input.GetTouch(0).position;
     else
       vector3 = Input.mousePosition;
     if (this.currentActivity != eHorseFieldActivity.eHFA_TargetChase || this.horse.currentActivity == eHorseActivity.eHA_Jumping)
       return;
-    if ((bool) (Object) this.horseTarget)
-      Object.Destroy((Object) this.horseTarget);
+    if (this.horseTarget)
+      Object.Destroy(this.horseTarget);
     // The target is spawned and chased before the raycast. If nothing is hit, it stays at the
     // prefab's own position.
     this.horseTarget = Object.Instantiate<GameObject>(this.targetSpawn);
@@ -149,13 +149,13 @@ public class HorseFieldCamera : MonoBehaviour
       float t = this.camSwitchTimer / this.camSwitchTime;
       Vector3 vector3 = Vector3.Slerp(this.cameraHolders[this.prevIndex].transform.position, this.cameraHolders[this.cameraIndex].transform.position, t);
       this.transform.position = vector3;
-      if ((double) this.camSwitchTimer >= (double) this.camSwitchTime)
+      if (this.camSwitchTimer >= this.camSwitchTime)
       {
         this.camSwitchTimer = 0.0f;
         this.isSwitching = false;
       }
     }
-    if (!(bool) (Object) this.horse)
+    if (!this.horse)
       return;
     // Runs every frame, even mid-switch, aiming one unit above the horse's pivot.
     this.transform.LookAt(this.horse.transform.position + Vector3.up);

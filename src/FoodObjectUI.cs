@@ -142,8 +142,7 @@ public class FoodObjectUI : MonoBehaviour
         {
             // Viewport coordinates keep the item under the finger on the UI camera while keeping
             // its current z.
-            Vector3 vector = curCam.ViewportToWorldPoint(new Vector3(g.NormalizedPosition().x, g.NormalizedPosition().y, transform.position.z));
-            transform.position = vector;
+            transform.position = curCam.ViewportToWorldPoint(new Vector3(g.NormalizedPosition().x, g.NormalizedPosition().y, transform.position.z));
         }
             
     }

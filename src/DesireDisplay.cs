@@ -58,7 +58,7 @@ public class DesireDisplay : MonoBehaviour {
 		Vector2 newSize = slider.GetComponent<RectTransform> ().sizeDelta;
 		// A desire of 50 fills MAX_WIDTH; for example 25 gives a width of 50, and values above 50
 		// overflow the bar.
-		newSize.x = (desireAmount / 50f) * MAX_WIDTH;
+		newSize.x = (desireAmount / Desire.MAX_DESIRE) * MAX_WIDTH;
 		slider.GetComponent<RectTransform> ().sizeDelta = newSize;
 	}
 

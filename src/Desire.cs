@@ -61,9 +61,9 @@ public class Desire : IComparable {
 	public int CompareTo(object obj) {
 		if (obj == null) return 1;
 
-		Desire otherActivitySet = obj as Desire;
-		if (otherActivitySet != null)
-			return otherActivitySet.GetDesireLevel().CompareTo(this.GetDesireLevel());
+		Desire otherDesire = obj as Desire;
+		if (otherDesire != null)
+			return otherDesire.GetDesireLevel().CompareTo(this.GetDesireLevel());
 		else
 			throw new ArgumentException("Object is not a Desire");
 	}

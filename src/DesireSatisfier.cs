@@ -20,8 +20,8 @@ public class DesireSatisfier : MonoBehaviour {
 	/// </summary>
 	protected virtual void Awake () {
 		desiresSatisfied = new Dictionary<Desire.Type, DesireSatiation>();
-		foreach (DesireSatiation t in setupDesires) {
-			desiresSatisfied.Add(t.type, t);
+		foreach (DesireSatiation satiation in setupDesires) {
+			desiresSatisfied.Add(satiation.type, satiation);
 		}
 	}
 

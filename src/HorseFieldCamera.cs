@@ -33,10 +33,10 @@ public class HorseFieldCamera : MonoBehaviour
       RaycastHit hitInfo;
       if (!Physics.Raycast(ray, out hitInfo, float.PositiveInfinity))
         return;
-      HorseController component = hitInfo.collider.gameObject.GetComponent<HorseController>();
-      if (!component)
+      HorseController pettedHorse = hitInfo.collider.gameObject.GetComponent<HorseController>();
+      if (!pettedHorse)
         return;
-      component.Pet();
+      pettedHorse.Pet();
     }
     else
       this.SwitchCameraPosition(deltaPos.x);
@@ -115,11 +115,11 @@ public class HorseFieldCamera : MonoBehaviour
 
   public void PlaceTarget()
   {
-    Vector3 vector3 = new Vector3(0.0f, 0.0f, 0.0f);
+    Vector3 screenPosition = new Vector3(0.0f, 0.0f, 0.0f);
     if (Input.touchCount > 0)
-      vector3 = Input.GetTouch(0).position;
+      screenPosition = Input.GetTouch(0).position;
     else
-      vector3 = Input.mousePosition;
+      screenPosition = Input.mousePosition;
     if (this.currentActivity != eHorseFieldActivity.eHFA_TargetChase || this.horse.currentActivity == eHorseActivity.eHA_Jumping)
       return;
     if (this.horseTarget)
@@ -129,7 +129,7 @@ public class HorseFieldCamera : MonoBehaviour
     this.horseTarget = Object.Instantiate<GameObject>(this.targetSpawn);
     this.horse.target = this.horseTarget.transform;
     this.horse.ChaseTarget();
-    Ray ray = this.GetComponent<Camera>().ScreenPointToRay(vector3);
+    Ray ray = this.GetComponent<Camera>().ScreenPointToRay(screenPosition);
     RaycastHit hitInfo;
     if (!Physics.Raycast(ray, out hitInfo, float.MaxValue))
       return;
@@ -147,8 +147,7 @@ public class HorseFieldCamera : MonoBehaviour
       // t runs from 0 to 1 over camSwitchTime and may pass 1 on the last frame; Vector3.Slerp
       // clamps it. With camSwitchTime 0.5 and a 0.02 s frame, t rises by 0.04.
       float t = this.camSwitchTimer / this.camSwitchTime;
-      Vector3 vector3 = Vector3.Slerp(this.cameraHolders[this.prevIndex].transform.position, this.cameraHolders[this.cameraIndex].transform.position, t);
-      this.transform.position = vector3;
+      this.transform.position = Vector3.Slerp(this.cameraHolders[this.prevIndex].transform.position, this.cameraHolders[this.cameraIndex].transform.position, t);
       if (this.camSwitchTimer >= this.camSwitchTime)
       {
         this.camSwitchTimer = 0.0f;

@@ -57,9 +57,9 @@ public class LevelDataManager : MonoBehaviour {
 		StringReader reader = new StringReader(fileContent);
 		XmlTextReader textReader = new XmlTextReader(reader);
 		textReader.XmlResolver = null;
-		LevelOverviewData levelData = (LevelOverviewData)serializer.Deserialize(textReader);
+		LevelOverviewData overviewData = (LevelOverviewData)serializer.Deserialize(textReader);
 		textReader.Close();
-		return levelData;
+		return overviewData;
 	}
 	
 	public void SaveLevelData(string filePath, LevelData levelData) {

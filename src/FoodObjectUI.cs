@@ -83,7 +83,7 @@ public class FoodObjectUI : MonoBehaviour
 
             Vector3 offsetToCenter = new Vector3(0,0.05f, 0);
 
-            // Layer 11 is assumed to be the UI layer; its camera's screen point is projected into
+            // Layer 11 is the UI layer; its camera's screen point is projected into
             // the main camera's world.
             Camera curCam = NGUITools.FindCameraForLayer(11);
             Vector3 screenPos = curCam.WorldToScreenPoint(transform.position);

@@ -101,7 +101,7 @@ public class UnlockManager : TypedSingleton<UnlockManager>
                 return (int) unlockProgression[i - 1];
             }
         }
-        return 9999999; // Not sure what to return here... but the last door should be open, so should never get here
+        return (int)ColouringManager.PictureId.GameComplete; // Not sure what to return here... but the last door should be open, so should never get here
     }
     
     public DorteroSceneManager.SceneId GetLastOpenRoomInProgression()

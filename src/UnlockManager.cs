@@ -76,11 +76,11 @@ public class UnlockManager : TypedSingleton<UnlockManager>
     {
         // If id is not in the progression, IndexOf gives -1, so the first entry is unlocked
         // instead.
-        int thisId = Array.IndexOf(unlockProgression, id);
-        int nextId = thisId + 1;
-        if (nextId < unlockProgression.Length)
+        int thisIndex = Array.IndexOf(unlockProgression, id);
+        int nextIndex = thisIndex + 1;
+        if (nextIndex < unlockProgression.Length)
         {
-            ColouringManager.PictureId nextIdEnum = unlockProgression[nextId];
+            ColouringManager.PictureId nextIdEnum = unlockProgression[nextIndex];
             bool idIsUnlocked = IsUnlocked((int)nextIdEnum);
             Unlock((int)nextIdEnum);
             // True only when the next item was locked before this call. Re-unlocking an open item

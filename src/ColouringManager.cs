@@ -598,15 +598,15 @@ public class ColouringManager : TypedSingleton<ColouringManager>
 	
 	private void SetPictureMagicLevelInPlayerPrefs(int pictureId, float magicLevel)
 	{
-		string filename = GetPictureMagicLevelKey(pictureId);
-		PlayerPrefs.SetFloat(filename, magicLevel);
+		string key = GetPictureMagicLevelKey(pictureId);
+		PlayerPrefs.SetFloat(key, magicLevel);
 	}
 	
 	private float GetPictureMagicLevelInPlayerPrefs(int pictureId)
 	{
-		string filename = GetPictureMagicLevelKey(pictureId);
+		string key = GetPictureMagicLevelKey(pictureId);
 		// A picture that was never saved reads as 0.
-		float magicLevel = PlayerPrefs.GetFloat(filename);
+		float magicLevel = PlayerPrefs.GetFloat(key);
 		return magicLevel;
 	}
 	

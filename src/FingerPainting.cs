@@ -1333,7 +1333,7 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 		if (sparkleClips.Length > 0) {
 
 			if (sparkle == null) {
-				sparkle = (AudioSource)this.gameObject.AddComponent<AudioSource> ();
+				sparkle = this.gameObject.AddComponent<AudioSource> ();
 			}
 
 			while (true) {

@@ -26,7 +26,7 @@ public class PaintingSelectButton : NGUISwitchMenu {
 
 	// Use this for initialization
 	void Start () {
-		MenuConstructor constructor = (MenuConstructor)NGUITools.FindInParents<MenuConstructor>(gameObject);
+		MenuConstructor constructor = NGUITools.FindInParents<MenuConstructor>(gameObject);
 
 		if(constructor != null)
 		{

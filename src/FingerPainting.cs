@@ -1563,7 +1563,6 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 		Camera revealCam = spawnedCamera.transform.Find("RevealEffectCamera").GetComponent<Camera>();
 
 		var normUIPos = highResRevealEffectScreenPos;
-		var highResrevealEffect = this.highResrevealEffect;
 		var pixelCoords = new Vector2(revealCam.pixelWidth * normUIPos.x, revealCam.pixelHeight * normUIPos.y);
 		var ray = revealCam.GetComponent<Camera>().ScreenPointToRay(pixelCoords);
 		var effectPos = ray.origin + spawnEffectDistanceFromCamera * ray.direction;

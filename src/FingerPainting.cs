@@ -310,8 +310,8 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 		spawned3DModelMagic = (GameObject)Instantiate (modelPrefab);
 		//destroy the animation for town models
 		if (colouringInfo.usePerspective == false && colouringInfo.isPMCat_FancyInklines == false) {
-			Animator[] animators0 = spawned3DModelMagic.GetComponentsInChildren<Animator> ();
-			foreach (Animator a in animators0) {
+			Animator[] animators = spawned3DModelMagic.GetComponentsInChildren<Animator> ();
+			foreach (Animator a in animators) {
 				a.enabled = false;
 				Destroy (a);
 			}
@@ -340,9 +340,9 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 
 
 
-		GameObject obj = new GameObject ("Unity UV Camera");
-		obj.AddComponent<Camera> ();
-		spawnedCamera = obj.GetComponent<Camera> ();
+		GameObject uvCameraObject = new GameObject ("Unity UV Camera");
+		uvCameraObject.AddComponent<Camera> ();
+		spawnedCamera = uvCameraObject.GetComponent<Camera> ();
 		spawnedCamera.transform.parent = uvCameraLocatorBone;
 
 		spawnedCamera.GetComponent<Camera> ().cullingMask = fingerPaintingMask;
@@ -1055,18 +1055,18 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 
 	bool IntersectWithCollider (Vector2 screenPos, out Vector2 uvCoord)
 	{
-		Ray ray2 = uiCamera.ScreenPointToRay (screenPos);
+		Ray ray = uiCamera.ScreenPointToRay (screenPos);
 
 		bool result = false;
-		RaycastHit hit2;
+		RaycastHit hit;
 
 
 		//special careful one for 3 cameras scenario of zoo
 		LayerMask mask = uiCamera.GetComponent<Camera> ().cullingMask;
 		// The ray uses the UI camera's culling mask, so only layers that camera renders can be
 		// hit. A hit only counts if it lands on this object's own collider.
-		if (Physics.Raycast (ray2, out hit2, float.MaxValue, mask)) {
-			if (hit2.collider == this.GetComponent<Collider> ()) {
+		if (Physics.Raycast (ray, out hit, float.MaxValue, mask)) {
+			if (hit.collider == this.GetComponent<Collider> ()) {
 				result = true;
 			}
 		}
@@ -1075,12 +1075,12 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 
 		// textureCoord is read even when the ray missed or hit another collider. Callers must
 		// check the return value before using uvCoord.
-		uvCoord = hit2.textureCoord;
+		uvCoord = hit.textureCoord;
 
 		if (result) {
 			// The point light is pulled back along the ray by lightOffset, placing it just in
 			// front of the surface at the touch point.
-			Vector3 lightPos = hit2.point - ray2.direction * lightOffset;
+			Vector3 lightPos = hit.point - ray.direction * lightOffset;
 			dynamicPointLight.transform.position = lightPos;
 		}
 
@@ -1162,9 +1162,9 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 		// Splitting on tabs and newlines leaves empty and whitespace pieces. Only six-character
 		// tokens are parsed, which leaves exactly 81 colours.
 		char[] delims = new char[] { ' ', ',', '.', ':', '\t', '\n' };
-		string[] thetextLinEntiers = webSafe81ColourText.Split (delims);
+		string[] tokens = webSafe81ColourText.Split (delims);
 		List<Color> webSafecolours = new List<Color> ();
-		foreach (string s in thetextLinEntiers) {
+		foreach (string s in tokens) {
 			if (s.Length == 6) {
 				webSafecolours.Add (NGUITools.ParseColor (s, 0));
 			}
@@ -1185,22 +1185,22 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 		}
 
 		//black to white
-		Color32 colourA = new Color32 (255, 255, 255, 255);
-		Color32 colourB = new Color32 (0, 0, 0, 255);
-		Color32 colourC = new Color32 (127, 127, 127, 255);
+		Color32 white = new Color32 (255, 255, 255, 255);
+		Color32 black = new Color32 (0, 0, 0, 255);
+		Color32 midGrey = new Color32 (127, 127, 127, 255);
 		colourSets [9].colours = new Color[8];
 
 		for (int j = 0; j < 8; j++) {
 			// The divisor is 7, so shade 0 is white and shade 7 is black, giving 8 evenly spaced
 			// steps.
-			colourSets [9].colours [j] = (Color)Color32.Lerp (colourA, colourB, j / (8 - 1f));
+			colourSets [9].colours [j] = (Color)Color32.Lerp (white, black, j / (8 - 1f));
 		}
 		colourSets [9].baseColourIndex = 6;
 
 		//black to midgrey
 		colourSets [10].colours = new Color[8];
 		for (int j = 0; j < 8; j++) {
-			colourSets [10].colours [j] = (Color)Color32.Lerp (colourB, colourC, j / (8 - 1f));
+			colourSets [10].colours [j] = (Color)Color32.Lerp (black, midGrey, j / (8 - 1f));
 		}
 		colourSets [10].baseColourIndex = 2;
 

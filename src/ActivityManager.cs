@@ -140,7 +140,7 @@ public class ActivityManager : MonoBehaviour
     {
         if (character == null)
         {
-            character = Object.Instantiate(TypedSingleton<ColouringManager>.Instance.GetColouringInfo(TypedSingleton<FingerPainting>.Instance.pictureId).revealObjectPrefab) as GameObject;
+            character = Object.Instantiate(TypedSingleton<ColouringManager>.Instance.GetColouringInfo(TypedSingleton<FingerPainting>.Instance.pictureId).revealObjectPrefab);
             character.transform.position = new Vector3(0, 0, 0);
         }
 
@@ -152,7 +152,7 @@ public class ActivityManager : MonoBehaviour
 
         Vector3 babyScale = new Vector3(0.5f, 0.5f, 0.5f);
 
-		baby = Object.Instantiate(TypedSingleton<ColouringManager>.Instance.GetColouringInfo(TypedSingleton<FingerPainting>.Instance.pictureId).revealObjectPrefab) as GameObject;
+		baby = Object.Instantiate(TypedSingleton<ColouringManager>.Instance.GetColouringInfo(TypedSingleton<FingerPainting>.Instance.pictureId).revealObjectPrefab);
         baby.transform.localScale = babyScale;
         baby.AddComponent<BabyCharacter>();
         babies.Add(baby);
@@ -296,7 +296,7 @@ public class ActivityManager : MonoBehaviour
             // animation or pile up star effects.
             if (anim.GetCurrentAnimatorStateInfo(0).IsName("Idle"))
             {
-                GameObject stars = Instantiate(starsPrefab, hatPos.position, Quaternion.identity) as GameObject;
+                GameObject stars = Instantiate(starsPrefab, hatPos.position, Quaternion.identity);
                 stars.transform.parent = hatPos.transform;
                 stars.transform.localPosition = Vector3.zero;
                 anim.Play("Hit");
@@ -676,7 +676,7 @@ public class ActivityManager : MonoBehaviour
 
         // The debris effect and the shrink tween share charProps.eatingTime, so they end together.
         // The extra second lets both finish before the food object is destroyed.
-        GameObject foodDebris = Instantiate(foodDebrisPrefab, foodObject.transform.position, Quaternion.Euler(-90, 0, 0)) as GameObject;
+        GameObject foodDebris = Instantiate(foodDebrisPrefab, foodObject.transform.position, Quaternion.Euler(-90, 0, 0));
         foodDebris.GetComponent<ParticleMod>().duration = charProps.eatingTime;
         Go.to(foodObject.transform, charProps.eatingTime, new GoTweenConfig().scale(Vector3.zero));
         yield return new WaitForSeconds(charProps.eatingTime + 1f);
@@ -689,7 +689,7 @@ public class ActivityManager : MonoBehaviour
 		for (int i = 0; i < maxScat; i++)
 		{
             float randomRot = Random.Range(0, 90);
-            GameObject newScat = Instantiate(scatPrefab, character.transform.position - character.transform.forward + Vector3.up * 0.5f, Quaternion.Euler(randomRot,randomRot,randomRot)) as GameObject;
+            GameObject newScat = Instantiate(scatPrefab, character.transform.position - character.transform.forward + Vector3.up * 0.5f, Quaternion.Euler(randomRot,randomRot,randomRot));
 			newScat.transform.parent = this.transform;
 			yield return new WaitForSeconds(0.3f);
 		}

@@ -285,7 +285,7 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 	protected virtual void CreateInklineModel (GameObject modelPrefab, ColouringManager.ColouringInfo colouringInfo, Transform fingerPaintingModels)
 	{
 
-		spawned3DModelInkline = (GameObject)Instantiate (modelPrefab);
+		spawned3DModelInkline = Instantiate (modelPrefab);
 		spawned3DModelInkline.name += " (Inkline)";
 		spawned3DModelInkline.transform.parent = fingerPaintingModels;
 
@@ -300,14 +300,14 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 	{
 		
 		GameObject modelPrefab = colouringInfo.revealObjectPrefab;
-		spawned3DModel = (GameObject)Instantiate (modelPrefab);
+		spawned3DModel = Instantiate (modelPrefab);
 		spawned3DModel.name += " (Reveal)";
 		spawned3DModel.transform.parent = fingerPaintingModels;
 
 		CreateInklineModel (modelPrefab, colouringInfo, fingerPaintingModels);
 
 
-		spawned3DModelMagic = (GameObject)Instantiate (modelPrefab);
+		spawned3DModelMagic = Instantiate (modelPrefab);
 		//destroy the animation for town models
 		if (colouringInfo.usePerspective == false && colouringInfo.isPMCat_FancyInklines == false) {
 			Animator[] animators = spawned3DModelMagic.GetComponentsInChildren<Animator> ();
@@ -555,7 +555,7 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 	{
 		// This is cloned from the magic camera, so it shares its framing. Its depth of -11 makes
 		// it render before the others each frame.
-		GameObject inklineCameraGO = (GameObject)Instantiate (magicTextureCam);
+		GameObject inklineCameraGO = Instantiate (magicTextureCam);
 		inklineCameraGO.name = "InklineCamera";
 		inklineCameraGO.transform.parent = this.fingerPaintingModels.transform;
 		inklineCameraGO.GetComponent<Camera> ().targetTexture = inklineRenderTexture;
@@ -729,7 +729,7 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 		MoveMagicTextureCamera ();
 		InitInklinesForPMCat (colouringInfo);
 		GameObject inklineCamera = SetupInklineCamera ();
-		GameObject light = (GameObject)Instantiate (revealLight);
+		GameObject light = Instantiate (revealLight);
 		light.transform.parent = inklineCamera.transform;
 		light.transform.position = inklineCamera.transform.position;
 		light.transform.rotation = inklineCamera.transform.rotation;
@@ -1294,7 +1294,7 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 			maskTexture = transparentZero16x16;
 			newStrokeMaterial.SetTexture ("_AlphaRegionMaskTex", maskTexture);
 		} else if (currentStrokeGO == null) {
-			currentStrokeGO = (GameObject)Instantiate (paintingParticles, uiCamera.ScreenToWorldPoint (new Vector3 (fingerPos.x, fingerPos.y, -0.2f)), Quaternion.identity);
+			currentStrokeGO = Instantiate (paintingParticles, uiCamera.ScreenToWorldPoint (new Vector3 (fingerPos.x, fingerPos.y, -0.2f)), Quaternion.identity);
 			var z = (1000 - currentStrokeCount);
 			var zFloat = (float)z / 1000f;
 
@@ -1567,7 +1567,7 @@ public class FingerPainting : TypedSingleton<FingerPainting>
 		var ray = revealCam.GetComponent<Camera>().ScreenPointToRay(pixelCoords);
 		var effectPos = ray.origin + spawnEffectDistanceFromCamera * ray.direction;
 		if (highResrevealEffect != null) {
-			var effectGO = Instantiate(highResrevealEffect, effectPos, Quaternion.identity) as GameObject;
+			var effectGO = Instantiate(highResrevealEffect, effectPos, Quaternion.identity);
 			effectGO.layer = 20;
 		}
 	}
